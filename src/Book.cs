@@ -4,9 +4,6 @@ using System.Globalization;
 
 namespace DorlaNor
 {
-    public enum Gender { Unknown, Male, Female, Other }
-    public enum ResultFlag { None, Low, High, Abnormal }
-
     // The whole program's data in one object.
     public class Book
     {

@@ -53,7 +53,7 @@ namespace DorlaNor
             // specific range. The chosen text is returned untrimmed.
             if (gender == Gender.Male && MaleRange.Trim().Length > 0) return MaleRange;
             if (gender == Gender.Female && FemaleRange.Trim().Length > 0) return FemaleRange;
-            if (gender == Gender.Unknown && ChildRange.Trim().Length > 0) return ChildRange;
+            if (gender == Gender.None && ChildRange.Trim().Length > 0) return ChildRange;
             return ReferenceRange;
         }
     }

@@ -506,9 +506,18 @@ namespace DorlaNor
             // The bitmap is the full window size including the frame, not just the client area.
             using (Bitmap bmp = new Bitmap(Width, Height))
             {
-                DrawToBitmap(bmp, new Rectangle(0, 0, Width, Height));
+                DrawWhole(this, bmp);
                 bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
             }
+        }
+
+        /// <summary>Draws a shown window into a picture of its size. Mono draws a control without
+        /// its children, so there the picture is taken from the screen instead.</summary>
+        public static void DrawWhole(Control control, Bitmap bmp)
+        {
+            if (Type.GetType("Mono.Runtime") == null) { control.DrawToBitmap(bmp, new Rectangle(0, 0, bmp.Width, bmp.Height)); return; }
+            using (Graphics g = Graphics.FromImage(bmp))
+                g.CopyFromScreen(control.PointToScreen(Point.Empty), Point.Empty, bmp.Size);
         }
 
         /// <summary>Screenshots one control alone (e.g. a setup dialog).</summary>

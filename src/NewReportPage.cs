@@ -968,7 +968,7 @@ namespace DorlaNor
                 // The row keeps its LabTest, and RowTestId reads the id back from it on the next
                 // refill.
                 _resultsGrid.Rows[row].Tag = test;
-                if (flag != ResultFlag.Normal)
+                if (flag != ResultFlag.None)
                 {
                     _resultsGrid.Rows[row].Cells["result"].Style.Font = Theme.BodyBold;
                     _resultsGrid.Rows[row].Cells["flag"].Style.Font = Theme.SmallBold;
@@ -996,7 +996,7 @@ namespace DorlaNor
 
         private static void PaintFlag(DataGridViewRow row, ResultFlag flag)
         {
-            if (flag == ResultFlag.Normal) return;
+            if (flag == ResultFlag.None) return;
             row.Cells["result"].Style.ForeColor = Theme.Danger;
             row.Cells["result"].Style.Font = Theme.BodyBold;
             row.Cells["flag"].Style.ForeColor = Theme.Danger;

@@ -9,7 +9,7 @@ namespace DorlaNor
         public string Code = "";
         public string Name = "";
         public int Age = -1;                 // years; -1 = unknown
-        public Gender Gender = Gender.Unknown;
+        public Gender Gender = Gender.None;
         public string DateOfBirth = "";      // yyyy-MM-dd, optional
         public string Mobile = "";
         public string Email = "";

@@ -419,8 +419,8 @@ namespace DorlaNor
             Patient.Age = int.TryParse(_age.Text.Trim(), out age) && age >= 0 && age < 130 ? age : -1;
             string g = _gender.SelectedItem == null ? "" : _gender.SelectedItem.ToString();
             // These strings must match the gender list built in the constructor. Anything else
-            // maps to NotRecorded.
-            Patient.Gender = g == "Male" ? Gender.Male : g == "Female" ? Gender.Female : g == "Other" ? Gender.Other : Gender.NotRecorded;
+            // maps to None.
+            Patient.Gender = g == "Male" ? Gender.Male : g == "Female" ? Gender.Female : g == "Other" ? Gender.Other : Gender.None;
             Patient.Mobile = _mobile.Text.Trim();
             Patient.Email = _email.Text.Trim();
             Patient.Address = _address.Text.Trim();

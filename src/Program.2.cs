@@ -159,7 +159,7 @@ namespace DorlaNor
                         Application.DoEvents();
                         using (Bitmap shotBitmap = new Bitmap(live.Width, live.Height))
                         {
-                            live.DrawToBitmap(shotBitmap, new Rectangle(0, 0, live.Width, live.Height));
+                            MainForm.DrawWhole(live, shotBitmap);
                             shotBitmap.Save(livePath, ImageFormat.Png);
                         }
                         live.Close();

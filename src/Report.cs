@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace DorlaNor
 {
-    public enum ReportStatus { Draft, Final }
-
     // One test row inside a report. Result, unit, range and method are stored
     // with the report itself rather than looked up from the master test.
     public class ReportResult
@@ -41,7 +39,7 @@ namespace DorlaNor
         /// -1 means the age is unknown, as on Patient.
         /// </summary>
         public int PatientAge = -1;
-        public Gender PatientGender = Gender.Unknown;
+        public Gender PatientGender = Gender.None;
         public string PatientMobile = "";
         public int DoctorId;
         public string DoctorName = "";

@@ -218,9 +218,9 @@ namespace DorlaNor
                     ReportRow row = new ReportRow();
                     row.Cells = cells.ToArray();
                     row.Flag = r.Flag;
-                    // Index 1 is the RESULT cell. Any flag other than Normal prints the value in
+                    // Index 1 is the RESULT cell. Any flag other than None prints the value in
                     // bold.
-                    if (r.Flag != LabFlag.Normal) row.BoldCells.Add(1);   // bold the value
+                    if (r.Flag != ResultFlag.None) row.BoldCells.Add(1);   // bold the value
 
                     // Per-test remarks follow the same ShowRemarks setting as the report remarks
                     // below.
