@@ -560,6 +560,8 @@ namespace DorlaNor {
                 if (presumed.Length > 0) r.Result = presumed;
                 fresh.Add(r);
             }
+            // The report prints in the order given, as a new report does.
+            for (int i = 0; i < fresh.Count; i++) fresh[i].ReportOrder = i;
             report.Results = fresh;
         }
 

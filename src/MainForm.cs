@@ -162,7 +162,7 @@ namespace DorlaNor
         {
             // Starting a URL opens it in the default browser. A failure is reported in the status
             // bar instead of being thrown.
-            try { System.Diagnostics.Process.Start(address); }
+            try { Launch(address); }
             catch (Exception ex) { Toast("The browser could not be opened: " + ex.Message); }
         }
 
@@ -509,6 +509,14 @@ namespace DorlaNor
                 DrawWhole(this, bmp);
                 bmp.Save(path, System.Drawing.Imaging.ImageFormat.Png);
             }
+        }
+
+        /// <summary>Opens a file or an address with the program the desktop has for it. Mono
+        /// hands neither to the desktop's opener by itself, so there xdg-open is asked directly.</summary>
+        public static void Launch(string target)
+        {
+            if (Type.GetType("Mono.Runtime") != null) System.Diagnostics.Process.Start("xdg-open", "\"" + target + "\"");
+            else System.Diagnostics.Process.Start(target);
         }
 
         /// <summary>Draws a shown window into a picture of its size. Mono draws a control without

@@ -164,7 +164,7 @@ namespace DorlaNor
                     return true;
                 } catch (Exception) { }
             }
-            try { Process.Start(url); return true; }
+            try { MainForm.Launch(url); return true; }
             catch (Exception) { return false; }
         }
 
@@ -319,8 +319,8 @@ namespace DorlaNor
                     // FileDrop carries the PDF path, which is what pasting into a chat attaches.
                     data.SetData(DataFormats.FileDrop, true, new string[] { pdf });
                     if (preview != null) data.SetImage(preview);
-                    // copy=true keeps the data on the clipboard after this process exits, which is
-                    // why preview can be disposed below.
+                    // copy=true keeps the data on the clipboard after this process exits. Mono
+                    // hands the picture out only when it is asked for, so it is not disposed.
                     Clipboard.SetDataObject(data, true);
                     // Either format being present counts as success. Six tries with 150 ms pauses
                     // wait under a second in all.
@@ -328,7 +328,6 @@ namespace DorlaNor
                 } catch (Exception) { }
                 if (!ok) System.Threading.Thread.Sleep(150);
             }
-            if (preview != null) preview.Dispose();
             return ok;
         }
 
@@ -389,7 +388,7 @@ namespace DorlaNor
                 // opened again whenever Put calls this.
                 Action switchTo = appChat ? null : (Action)(delegate {
                     // Without the app, bring the chat up again in the browser.
-                    Process.Start(web);
+                    MainForm.Launch(web);
                 });
                 return WhatsAppPaste.Put(pdf, autoSend, say, switchTo, appChat);
             })) {
@@ -443,7 +442,7 @@ namespace DorlaNor
                 Shell.Toast("Saved " + dialog.FileName);
                 // This opens the PDF with whatever program Windows associates with .pdf.
                 if (Msg.Confirm("Saved to:\n" + dialog.FileName + "\n\nOpen it now?"))
-                    Process.Start(dialog.FileName);
+                    MainForm.Launch(dialog.FileName);
             } catch (Exception caught) {
                 Msg.Warn("The PDF could not be written: " + caught.Message);
             }

@@ -242,18 +242,9 @@ namespace DorlaNor
                 return;
             }
             // Notepad is started with the path in quotes because the name holds spaces. If Notepad
-            // cannot start, the file opens through its Windows file association; Mono opens no
-            // plain file that way, so there the desktop's opener is asked instead.
+            // cannot start, the file opens through its Windows file association.
             try { System.Diagnostics.Process.Start("notepad.exe", "\"" + open + "\""); }
-            catch (Exception)
-            {
-                try
-                {
-                    if (Type.GetType("Mono.Runtime") != null) System.Diagnostics.Process.Start("xdg-open", "\"" + open + "\"");
-                    else System.Diagnostics.Process.Start(open);
-                }
-                catch (Exception x) { Msg.Warn("The guide could not be opened: " + x.Message); }
-            }
+            catch (Exception) { try { MainForm.Launch(open); } catch (Exception x) { Msg.Warn("The guide could not be opened: " + x.Message); } }
         }
 
         private void Refresh()

@@ -100,6 +100,14 @@ namespace DorlaNor.Tests
             return found;
         }
 
+        /// <summary>Types a result into a row's result cell through the grid's editor.</summary>
+        public static void Type(DataGridView grid, int row, string text)
+        {
+            grid.CurrentCell = grid.Rows[row].Cells["result"];
+            grid.BeginEdit(true);
+            grid.EditingControl.Text = text;
+        }
+
         public static void Click(Control root, string caption)
         {
             Button button = All<Button>(root).Find(b => b.Visible && b.Text.Contains(caption));

@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace DorlaNor.Tests
+{
+    /// <summary>The screens driven through their own buttons and dialogs, as a person at the desk does.</summary>
+    public class ScreenTests : IDisposable
+    {
+        readonly Lab _lab = Given.SeededLab();
+        readonly MainForm _shell;
+
+        public ScreenTests()
+        {
+            _shell = Given.Shell(_lab);
+            Msg.Quiet = true;
+            Msg.QuietLog = Path.Combine(_lab.Store.Folder, "quiet.log");
+        }
+
+        public void Dispose()
+        {
+            Msg.Quiet = false;
+            Msg.QuietLog = null;
+            _shell.Close();
+            _shell.Dispose();
+        }
+
+        PageBase Show(string page)
+        {
+            _shell.ShowPage(page);
+            Application.DoEvents();
+            return _shell.CurrentPageObject;
+        }
+
+        [Fact]
+        public void Dashboard_counts_the_book_and_lists_recent_reports()
+        {
+            Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            PageBase page = Show("dashboard");
+
+            DataGridView recent = Given.All<DataGridView>(page)[0];
+            Assert.Equal(report.Number, recent.Rows[0].Cells["number"].Value);
+            Assert.Contains(Given.All<Label>(page), l => l.Text == _lab.ActiveTests().ToString());
+        }
+
+        [Fact]
+        public void New_report_for_a_walk_in_patient_is_issued_with_flags_and_shown()
+        {
+            NewReportPage page = (NewReportPage)Show("newreport");
+            page.TypePatient("Sita Devi", "35", "9000000002");
+            Given.Click(page, "Choose tests");
+            ListBox profiles = Given.All<ListBox>(page)[0];
+            profiles.SelectedIndex = profiles.Items.IndexOf(Find(profiles, "Thyroid Profile  ("));
+            Given.Click(page, "Add profile");
+            Given.Click(page, "Enter results");
+            DataGridView results = Given.All<DataGridView>(page).Find(g => g.Visible);
+            string[] typed = { "150", "3.1", "6.2" };
+            for (int i = 0; i < typed.Length; i++) Given.Type(results, i, typed[i]);
+            Given.Click(page, "Save and preview");
+
+            Report report = Assert.Single(_lab.Book.Reports);
+            Assert.False(report.IsDraft);
+            Assert.Equal("Sita Devi", report.PatientName);
+            Assert.Empty(_lab.Book.Patients);
+            Assert.Equal(typed, report.Results.ConvertAll(r => r.Result).ToArray());
+            Assert.Equal(new[] { ResultFlag.None, ResultFlag.Low, ResultFlag.High }, report.Results.ConvertAll(r => r.Flag).ToArray());
+            Assert.Equal("view", _shell.CurrentPage);
+        }
+
+        [Fact]
+        public void Reports_duplicate_makes_a_draft_copy_and_delete_removes_it()
+        {
+            Report first = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            PageBase page = Show("reports");
+            Given.Click(page, "Duplicate");
+
+            Report copy = _lab.Book.Reports[1];
+            Assert.True(copy.IsDraft);
+            Assert.Equal(first.Number, copy.DuplicatedFrom);
+            Assert.All(copy.Results, r => Assert.Equal("", r.Result));
+
+            DataGridView grid = Given.All<DataGridView>(page)[0];
+            grid.CurrentCell = grid.Rows[1].Cells[0];
+            string doomed = (string)grid.Rows[1].Tag;
+            Given.Click(page, "Delete");
+            Assert.Null(_lab.Book.ReportByNumber(doomed));
+            Assert.Single(_lab.Book.Reports);
+        }
+
+        [Fact]
+        public void Report_view_shows_each_page_and_edit_results_keeps_the_number()
+        {
+            Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            _shell.OpenReport(report.Number);
+            Assert.Single(Given.All<PictureBox>(_shell.CurrentPageObject));
+
+            Given.Click(_shell.CurrentPageObject, "Edit results");
+            NewReportPage editor = (NewReportPage)_shell.CurrentPageObject;
+            DataGridView results = Given.All<DataGridView>(editor).Find(g => g.Visible);
+            Assert.Equal("150", results.Rows[0].Cells["result"].Value);
+            Given.Type(results, 0, "250");
+            Given.Click(editor, "Save and preview");
+
+            Assert.Single(_lab.Book.Reports);
+            Assert.Equal("250", report.Results[0].Result);
+            Assert.Equal(ResultFlag.High, report.Results[0].Flag);
+            Assert.Equal("view", _shell.CurrentPage);
+        }
+
+        [Fact]
+        public void Whatsapp_web_saves_the_pdf_puts_it_on_the_clipboard_and_opens_the_chat()
+        {
+            // The desktop's opener is replaced by one that notes what it was asked to open.
+            string bin = Given.Folder(), asked = Path.Combine(bin, "asked.txt");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + asked + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try
+            {
+                Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+                _shell.OpenReport(report.Number);
+                Given.Click(_shell.CurrentPageObject, "WhatsApp Web");
+
+                string pdf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "DorlaNor Reports", "Report-" + report.Number + ".pdf");
+                Assert.True(File.Exists(pdf));
+                Assert.Equal(new[] { pdf }, (string[])Clipboard.GetDataObject().GetData(DataFormats.FileDrop));
+                Assert.StartsWith("https://web.whatsapp.com/send?phone=919000000001&text=", File.ReadAllText(asked));
+            }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+        }
+
+        [Fact]
+        public void Patients_new_patient_dialog_saves_and_starts_a_report_for_him()
+        {
+            PageBase page = Show("patients");
+            Given.Answer<PatientDialog>(dialog =>
+            {
+                List<PaddedBox> boxes = Given.All<PaddedBox>(dialog);
+                boxes[0].Text = "Mohan Lal";
+                boxes[1].Text = "52";
+                boxes[2].Text = "9000000003";
+                Given.All<ComboBox>(dialog)[0].SelectedItem = "Male";
+                Given.Click(dialog, "Save patient");
+            });
+            Given.Click(page, "New patient");
+
+            Patient saved = Assert.Single(_lab.Book.Patients);
+            Assert.Equal("Mohan Lal", saved.Name);
+            Assert.Equal(52, saved.Age);
+            Assert.Equal(Gender.Male, saved.Gender);
+
+            Given.Click(page, "Report for this patient");
+            Assert.Equal("newreport", _shell.CurrentPage);
+            Assert.Contains(Given.All<Label>(_shell.CurrentPageObject), l => l.Text == "Existing patient: Mohan Lal");
+        }
+
+        [Fact]
+        public void Doctors_new_doctor_dialog_saves_and_delete_keeps_his_reports()
+        {
+            PageBase page = Show("doctors");
+            Given.Answer<DoctorDialog>(dialog =>
+            {
+                Given.All<PaddedBox>(dialog)[0].Text = "Dr. Mehta";
+                Given.All<PaddedBox>(dialog)[1].Text = "MBBS";
+                Given.Click(dialog, "Save doctor");
+            });
+            Given.Click(page, "New doctor");
+            Doctor doctor = Assert.Single(_lab.Book.Doctors);
+            Assert.Equal("Dr. Mehta, MBBS", doctor.NameWithQualification);
+
+            Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            report.DoctorId = doctor.Id;
+            Given.Click(page, "Delete");
+            Assert.Empty(_lab.Book.Doctors);
+            Assert.Equal(0, report.DoctorId);
+        }
+
+        [Fact]
+        public void Test_master_new_test_dialog_saves_the_flag_limits_and_library_adds_back_a_test()
+        {
+            PageBase page = Show("tests");
+            Given.Answer<TestDialog>(dialog =>
+            {
+                List<PaddedBox> boxes = Given.All<PaddedBox>(dialog);
+                boxes[0].Text = "Serum Zinc";
+                boxes[3].Text = "µg/dL";
+                boxes[7].Text = "70";
+                boxes[8].Text = "120";
+                Given.Click(dialog, "Save test");
+            });
+            Given.Click(page, "New test");
+            LabTest zinc = _lab.TestByName("Serum Zinc");
+            Assert.True(zinc.HasLow && zinc.HasHigh);
+            Assert.Equal(ResultFlag.Low, ResultFlags.Compute("65", zinc.Low, zinc.High, zinc.HasLow, zinc.HasHigh));
+
+            _lab.Book.Tests.Remove(_lab.TestByName("ESR"));
+            Given.Answer<LibraryDialog>(dialog => Given.Click(dialog, "Import selected"));
+            Given.Click(page, "Add from library");
+            Assert.NotNull(_lab.TestByName("ESR"));
+        }
+
+        [Fact]
+        public void Profiles_dialog_saves_members_in_the_order_shown()
+        {
+            PageBase page = Show("profiles");
+            Given.Answer<ProfileDialog>(dialog =>
+            {
+                Given.All<PaddedBox>(dialog)[0].Text = "Zinc and Iron";
+                ListBox available = Given.All<ListBox>(dialog)[0];
+                available.SelectedItem = Find(available, "Serum Iron");
+                Given.Click(dialog, "Add to profile");
+                available.SelectedItem = Find(available, "Serum Ferritin");
+                Given.Click(dialog, "Add to profile");
+                Given.Click(dialog, "Move up");
+                Given.Click(dialog, "Save profile");
+            });
+            Given.Click(page, "New profile");
+
+            TestProfile saved = _lab.ProfileByName("Zinc and Iron");
+            Assert.Equal(new[] { "Serum Ferritin", "Serum Iron" },
+                saved.Members.ConvertAll(m => _lab.Book.TestOf(m.TestId).Name).ToArray());
+        }
+
+        [Fact]
+        public void Laboratory_page_saves_the_letterhead_to_the_book_file()
+        {
+            PageBase page = Show("lab");
+            Given.All<PaddedBox>(page)[0].Text = "  Sunrise Pathology ";
+            Given.Click(page, "Save laboratory profile");
+
+            Assert.Equal("Sunrise Pathology", new Store(_lab.Store.Folder).Load().Profile.Name);
+        }
+
+        [Fact]
+        public void Settings_saves_report_options_and_backs_up_now()
+        {
+            PageBase page = Show("settings");
+            Given.All<CheckBox>(page).Find(c => c.Text == "Print the method").Checked = false;
+            Given.Click(page, "Save options");
+            Given.Click(page, "Back up now");
+
+            Assert.False(new Store(_lab.Store.Folder).Load().Settings.ShowMethod);
+            Assert.Contains("A copy is now at:", File.ReadAllText(Msg.QuietLog));
+        }
+
+        static object Find(ListBox list, string start)
+        {
+            foreach (object item in list.Items) if (item.ToString().StartsWith(start, StringComparison.Ordinal)) return item;
+            return null;
+        }
+    }
+}
