@@ -116,7 +116,14 @@ namespace DorlaNor
         {
             // Close runs only if Print returns without throwing. On an exception the window stays
             // open so printing can be tried again.
-            try { _document.Print(); Close(); }
+            try
+            {
+                // Mono's preview leaves its own controller on the document, which would only
+                // draw the pages again, so the printer's is put back first.
+                if (_document.PrintController.IsPreview) _document.PrintController = new System.Drawing.Printing.StandardPrintController();
+                _document.Print();
+                Close();
+            }
             catch (Exception e)
             {
                 System.Windows.Forms.MessageBox.Show("The printer answered: " + e.Message, "DorlaNor",

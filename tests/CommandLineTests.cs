@@ -52,17 +52,12 @@ namespace DorlaNor.Tests
         {
             Lab lab = Given.SeededLab();
             Report report = Given.IssuedReport(lab, "Thyroid Profile", "150", "3.1", "6.2");
-            // The CUPS-PDF stand-in printer writes each job it is sent into ~/PDF.
-            string printed = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
             DateTime sent = DateTime.Now.AddSeconds(-1);
             int exit;
             Given.Run(out exit, "--data=" + lab.Store.Folder, "--report=" + report.Number, "--quiet", "--click=Print", "--shot=" + Path.Combine(lab.Store.Folder, "v.png"));
 
             Assert.Contains("printed Report " + report.Number + " on PDF", File.ReadAllText(Path.Combine(Path.GetTempPath(), "dorlanor-quiet.log")));
-            for (int wait = 0; wait < 60 && !Directory.Exists(printed); wait++) System.Threading.Thread.Sleep(500);
-            for (int wait = 0; wait < 60 && Array.FindAll(Directory.GetFiles(printed, "*.pdf"), p => File.GetLastWriteTime(p) >= sent).Length == 0; wait++)
-                System.Threading.Thread.Sleep(500);
-            Assert.NotEmpty(Array.FindAll(Directory.GetFiles(printed, "*.pdf"), p => File.GetLastWriteTime(p) >= sent));
+            Assert.NotEmpty(Given.Printed(sent));
         }
 
         [Fact]

@@ -59,6 +59,19 @@ namespace DorlaNor.Tests
             }
         }
 
+        /// <summary>The PDFs the CUPS-PDF stand-in printer wrote into ~/PDF since a moment, waiting up to a minute for one.</summary>
+        public static string[] Printed(DateTime since)
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
+            string[] found = new string[0];
+            for (int wait = 0; wait < 120 && found.Length == 0; wait++)
+            {
+                if (Directory.Exists(folder)) found = Array.FindAll(Directory.GetFiles(folder, "*.pdf"), p => File.GetLastWriteTime(p) >= since);
+                if (found.Length == 0) System.Threading.Thread.Sleep(500);
+            }
+            return found;
+        }
+
         /// <summary>The main window over a book, shown as at a start.</summary>
         public static MainForm Shell(Lab lab)
         {

@@ -111,6 +111,22 @@ namespace DorlaNor.Tests
         }
 
         [Fact]
+        public void Print_preview_shows_the_paper_form_and_prints_it_on_print()
+        {
+            Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            ReportSheet sheet = ReportSheet.Build(ReportContentFactory.Build(report, _lab.Book.Profile, _lab.Book.Settings), _lab.Book.Settings);
+            DateTime sent = DateTime.Now.AddSeconds(-1);
+            using (PrintPreviewWindow window = new PrintPreviewWindow(sheet.ForPaper().MakeDocument(null), "Report " + report.Number))
+            {
+                window.Show();
+                Application.DoEvents();
+                Given.Click(window, "PRINT");
+                Assert.False(window.Visible);
+            }
+            Assert.NotEmpty(Given.Printed(sent));
+        }
+
+        [Fact]
         public void Whatsapp_web_saves_the_pdf_puts_it_on_the_clipboard_and_opens_the_chat()
         {
             // The desktop's opener is replaced by one that notes what it was asked to open.
