@@ -170,9 +170,7 @@ namespace DorlaNor.Tests
         public void A_long_report_runs_onto_continued_pages_and_paper_leaves_the_letterhead_off()
         {
             Lab lab = Given.SeededLab();
-            List<string> values = new List<string>();
-            for (int i = 0; i < 48; i++) values.Add("1");
-            Report report = Given.IssuedReport(lab, "Master Health Checkup", values.ToArray());
+            Report report = LongReport(lab);
             ReportContent content = ReportContentFactory.Build(report, lab.Book.Profile, lab.Book.Settings);
             ReportSheet sheet = ReportSheet.Build(content, lab.Book.Settings);
 
@@ -193,9 +191,7 @@ namespace DorlaNor.Tests
         public void The_pdf_cross_reference_points_at_every_object()
         {
             Lab lab = Given.SeededLab();
-            List<string> values = new List<string>();
-            for (int i = 0; i < 48; i++) values.Add("1");
-            Report report = Given.IssuedReport(lab, "Master Health Checkup", values.ToArray());
+            Report report = LongReport(lab);
             string path = Path.Combine(lab.Store.Folder, "r.pdf");
             ReportSheet.Build(ReportContentFactory.Build(report, lab.Book.Profile, lab.Book.Settings), lab.Book.Settings).SavePdf(path);
 
@@ -210,6 +206,14 @@ namespace DorlaNor.Tests
                 int offset = int.Parse(entries[i].Groups[1].Value, CultureInfo.InvariantCulture);
                 Assert.StartsWith((i + 1) + " 0 obj", file.Substring(offset));
             }
+        }
+
+        /// <summary>An issued report of the largest health checkup, longer than one page.</summary>
+        static Report LongReport(Lab lab)
+        {
+            List<string> values = new List<string>();
+            for (int i = 0; i < 48; i++) values.Add("1");
+            return Given.IssuedReport(lab, "Master Health Checkup", values.ToArray());
         }
     }
 }
