@@ -222,7 +222,6 @@ namespace DorlaNor
         public PaddedCombo()
         {
             Font = Theme.Body;
-            FlatStyle = FlatStyle.Flat;
         }
     }
 }
