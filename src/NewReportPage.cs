@@ -469,14 +469,15 @@ namespace DorlaNor
             _transientPatient = null;
             ShowNewPatientRow(false);
             // The flag makes the search box's TextChanged skip its own refill. The grid is then
-            // filled once by the call below.
+            // filled once by the call posted below, after the grid has finished moving its
+            // current cell; a page whose window is gone (closing) has nothing to refill.
             _filling = true;
             try
             {
                 if (_patientSearch != null) _patientSearch.Text = patient.Name;
             }
             finally { _filling = false; }
-            FillPatients();
+            if (IsHandleCreated) BeginInvoke(new MethodInvoker(FillPatients));
         }
 
         private void SelectPatientInGrid(int id)
@@ -889,6 +890,16 @@ namespace DorlaNor
                 if (e.KeyCode == Keys.Tab) e.IsInputKey = true;
             };
             _resultsGrid.KeyDown += delegate(object sender, KeyEventArgs e) { TabToResult(e); };
+            // An edited result sets its row's flag at once, as a refill of the grid would.
+            _resultsGrid.CellEndEdit += delegate(object sender, DataGridViewCellEventArgs e)
+            {
+                if (_resultsGrid.Columns[e.ColumnIndex].Name != "result") return;
+                DataGridViewRow row = _resultsGrid.Rows[e.RowIndex];
+                LabTest test = (LabTest)row.Tag;
+                ResultFlag flag = ResultFlags.Compute(Cell(row, "result"), test.Low, test.High, test.HasLow, test.HasHigh);
+                row.Cells["flag"].Value = ResultFlags.Label(flag);
+                PaintFlag(row, flag);
+            };
             _resultsGrid.EditingControlShowing += delegate(object sender, DataGridViewEditingControlShowingEventArgs e)
             {
                 // The grid reuses its editing control, so each handler is removed before it is
@@ -958,7 +969,7 @@ namespace DorlaNor
                 // A result comes from what was typed on this visit first, then from the saved
                 // report, then from the test's default.
                 string result = typedResult.ContainsKey(test.Id) ? typedResult[test.Id] : (saved == null ? Lab.DefaultResultOf(test) : saved.Result);
-                string remarks = typedRemarks.ContainsKey(test.Id) ? typedRemarks[test.Id] : (saved == null ? "" : saved.Remarks);
+                string remarks = typedRemarks.ContainsKey(test.Id) ? typedRemarks[test.Id] : (saved == null ? test.DefaultRemarks : saved.Remarks);
                 // A result already on the report keeps its saved unit and range, so an edited
                 // report prints what it was issued with even if the test has changed since.
                 string unit = saved == null ? test.Unit : saved.Unit;
@@ -968,12 +979,7 @@ namespace DorlaNor
                 // The row keeps its LabTest, and RowTestId reads the id back from it on the next
                 // refill.
                 _resultsGrid.Rows[row].Tag = test;
-                if (flag != ResultFlag.None)
-                {
-                    _resultsGrid.Rows[row].Cells["result"].Style.Font = Theme.BodyBold;
-                    _resultsGrid.Rows[row].Cells["flag"].Style.Font = Theme.SmallBold;
-                    _resultsGrid.Rows[row].Cells["flag"].Style.ForeColor = Theme.Brand;
-                }
+                PaintFlag(_resultsGrid.Rows[row], flag);
             }
             if (_resultsGrid.Rows.Count > 0) _resultsGrid.CurrentCell = _resultsGrid.Rows[0].Cells["result"];
         }
@@ -996,7 +1002,8 @@ namespace DorlaNor
 
         private static void PaintFlag(DataGridViewRow row, ResultFlag flag)
         {
-            if (flag == ResultFlag.None) return;
+            // A result brought back inside its limits loses the marking.
+            if (flag == ResultFlag.None) { row.Cells["result"].Style = new DataGridViewCellStyle(); row.Cells["flag"].Style = new DataGridViewCellStyle(); return; }
             row.Cells["result"].Style.ForeColor = Theme.Danger;
             row.Cells["result"].Style.Font = Theme.BodyBold;
             row.Cells["flag"].Style.ForeColor = Theme.Danger;
