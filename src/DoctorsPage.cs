@@ -218,6 +218,9 @@ namespace DorlaNor
 
         private void Save()
         {
+            // On an empty name the dialog stays open with focus on the name box, and the doctor
+            // is left as it was.
+            if (_name.Text.Trim().Length == 0) { Msg.Warn("A doctor needs a name."); _name.Focus(); return; }
             Doctor.Name = _name.Text.Trim();
             Doctor.Qualification = _qual.Text.Trim();
             Doctor.Specialization = _spec.Text.Trim();
@@ -226,8 +229,6 @@ namespace DorlaNor
             Doctor.Mobile = _mobile.Text.Trim();
             Doctor.Address = _address.Text.Trim();
             Doctor.Notes = _notes.Text.Trim();
-            // On an empty name the dialog stays open with focus on the name box.
-            if (Doctor.Name.Length == 0) { Msg.Warn("A doctor needs a name."); _name.Focus(); return; }
             DialogResult = DialogResult.OK;
             Close();
         }

@@ -266,6 +266,9 @@ namespace DorlaNor
         private void Save()
         {
             LabProfile p = Shell.App.Book.Profile;
+            // The check runs on the trimmed name, so a name of spaces alone is refused. On
+            // refusal, focus goes to that box and nothing is written to the profile or to disk.
+            if (_name.Text.Trim().Length == 0) { Msg.Warn("The laboratory needs a name - it is printed at the head of every report."); _name.Focus(); return; }
             // Every field is trimmed before it is stored, so leading and trailing spaces never
             // reach the printed sheet.
             p.Name = _name.Text.Trim();
@@ -290,10 +293,6 @@ namespace DorlaNor
             p.PathologistRegNo = _pathReg.Text.Trim();
             p.Footer = _footer.Text.Trim();
             p.Disclaimer = _disclaimer.Text.Trim();
-
-            // The check runs on the trimmed name, so a name of spaces alone is refused. On
-            // refusal, focus goes to that box and nothing is written to disk.
-            if (p.Name.Length == 0) { Msg.Warn("The laboratory needs a name - it is printed at the head of every report."); _name.Focus(); return; }
 
             Shell.App.Save();
             // Refreshing after the save lets the current page pick up the new profile.

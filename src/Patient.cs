@@ -18,6 +18,9 @@ namespace DorlaNor
         public int DoctorId;
         public DateTime CreatedAt = DateTime.Now;
 
+        /// <summary>A field-by-field copy, to put the record back when its edit is refused.</summary>
+        public Patient Copy() { return (Patient)MemberwiseClone(); }
+
         // "34 Y" once the age is stored as a number; if only a date of birth is
         // known, work the age out from it instead.
         public string AgeText

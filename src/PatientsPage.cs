@@ -242,11 +242,14 @@ namespace DorlaNor
         {
             Patient patient = Selected();
             if (patient == null) { Msg.Info("Pick a patient first."); return; }
+            Patient before = patient.Copy();
             using (PatientDialog dialog = new PatientDialog(Shell, patient, false))
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 string problem = Shell.App.SavePatient(patient);
-                if (problem.Length > 0) { Msg.Warn(problem); return; }
+                // The dialog has already written into the stored patient, so a refused save puts
+                // the record back as it was.
+                if (problem.Length > 0) { Shell.App.Book.Patients[Shell.App.Book.Patients.IndexOf(patient)] = before; Msg.Warn(problem); return; }
                 Shell.App.Save();
                 Fill();
                 Shell.Toast("Patient " + patient.Name + " updated.");
@@ -412,6 +415,9 @@ namespace DorlaNor
 
         private void Save()
         {
+            // The dialog stays open for an empty name, so the caller sees OK only when a name is
+            // given, and a refused name leaves the patient as it was.
+            if (_name.Text.Trim().Length == 0) { Msg.Warn("A patient needs a name."); _name.Focus(); return; }
             Patient.Name = _name.Text.Trim();
             int age;
             // Text that does not parse, or an age outside 0 to 129, is stored as -1. For example,
@@ -428,9 +434,6 @@ namespace DorlaNor
             // Index 0 is "None", so it gives 0. Otherwise the index is shifted back by one. For
             // example, SelectedIndex 3 gives Doctors[2].Id.
             Patient.DoctorId = _doctor.SelectedIndex <= 0 ? 0 : _shell.App.Book.Doctors[_doctor.SelectedIndex - 1].Id;
-            // The dialog stays open for an empty name, so the caller sees OK only when a name is
-            // given.
-            if (Patient.Name.Length == 0) { Msg.Warn("A patient needs a name."); _name.Focus(); return; }
             DialogResult = DialogResult.OK;
             Close();
         }

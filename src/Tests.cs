@@ -432,8 +432,8 @@ namespace DorlaNor
         /// </summary>
         void Save()
         {
+            if (_name.Text.Trim().Length == 0) { Msg.Warn("A test needs a name."); _name.Focus(); return; }
             Test.Name = _name.Text.Trim();
-            if (Test.Name.Length == 0) { Msg.Warn("A test needs a name."); _name.Focus(); return; }
 
             Test.ShortName = _short.Text.Trim();
             Test.Unit = _unit.Text.Trim();
