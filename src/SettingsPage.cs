@@ -454,10 +454,10 @@ namespace DorlaNor
         {
             try
             {
-                // Created first so Explorer opens the folder instead of failing. Any error is
+                // Created first so the desktop opens the folder instead of failing. Any error is
                 // ignored.
                 if (!Directory.Exists(path)) Directory.CreateDirectory(path);
-                System.Diagnostics.Process.Start("explorer.exe", "\"" + path + "\"");
+                MainForm.Launch(path);
             }
             catch (Exception) { }
         }

@@ -72,7 +72,10 @@ namespace DorlaNor
         static Button Framed(string text, Color fore)
         {
             Button button = ColoredButton(text, Surface, fore);
-            button.Font = Body;
+            // The smaller face and a narrow margin keep a caption such as "Choose signature…"
+            // within the 130 px the pages leave before the next button.
+            button.Font = Small;
+            button.Width = Math.Max(88, TextRenderer.MeasureText(text, Small).Width + 12);
             button.FlatAppearance.BorderSize = 1;
             button.FlatAppearance.BorderColor = Border;
             return button;
@@ -110,7 +113,9 @@ namespace DorlaNor
             grid.AllowUserToResizeRows = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             // Lists are edited through their dialogs; the results grid opens its cells itself.
+            // Mono still opens an editor on a click in the current cell, so a list refuses it.
             grid.EditMode = DataGridViewEditMode.EditProgrammatically;
+            grid.CellBeginEdit += delegate(object sender, DataGridViewCellCancelEventArgs e) { e.Cancel = grid.EditMode == DataGridViewEditMode.EditProgrammatically; };
             grid.EnableHeadersVisualStyles = false;
             grid.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
             grid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
@@ -221,6 +226,8 @@ namespace DorlaNor
     {
         public PaddedCombo()
         {
+            // Pick-only: every caller reads the chosen item, never typed text.
+            DropDownStyle = ComboBoxStyle.DropDownList;
             Font = Theme.Body;
         }
     }
