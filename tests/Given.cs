@@ -121,6 +121,40 @@ namespace DorlaNor.Tests
             grid.EditingControl.Text = text;
         }
 
+        /// <summary>A double-click on a row's first cell, as the grid gets it: an editor that the
+        /// first click opened takes the second one.</summary>
+        public static void DoubleClick(DataGridView grid, int row)
+        {
+            System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
+            Raise(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 4, cell.Y + 4, 0));
+            Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, cell.X + 4, cell.Y + 4, 0));
+            if (!grid.IsCurrentCellInEditMode) Raise(grid, "OnCellDoubleClick", new DataGridViewCellEventArgs(0, row));
+            Application.DoEvents();
+        }
+
+        static void Raise(Control control, string handler, EventArgs args)
+        {
+            typeof(DataGridView).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+                null, new[] { args.GetType() }, null).Invoke(control, new object[] { args });
+        }
+
+        /// <summary>Puts first on the PATH an xdg-open that only notes what it is asked to open, in the file returned.</summary>
+        public static string Opener()
+        {
+            string bin = Folder(), asked = Path.Combine(bin, "asked.txt");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + asked + "'\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            return asked;
+        }
+
+        /// <summary>What the noting xdg-open was asked to open, waiting up to ten seconds for it.</summary>
+        public static string Opened(string asked)
+        {
+            for (int wait = 0; wait < 100 && !File.Exists(asked); wait++) System.Threading.Thread.Sleep(100);
+            return File.ReadAllText(asked);
+        }
+
         public static void Click(Control root, string caption)
         {
             Button button = All<Button>(root).Find(b => b.Visible && b.Text.Contains(caption));

@@ -167,6 +167,23 @@ namespace DorlaNor.Tests
         }
 
         [Fact]
+        public void The_letterhead_contact_lines_get_the_width_they_need()
+        {
+            Lab lab = Given.SeededLab();
+            Report report = Given.IssuedReport(lab, "Thyroid Profile", "150", "6.0", "2.0");
+            lab.Book.Profile.Mobile = "9800011122";
+            lab.Book.Profile.Telephone = "0261-2345678";
+            lab.Book.Profile.Email = "reports@sunrisepathology.in";
+            ReportSheet sheet = ReportSheet.Build(ReportContentFactory.Build(report, lab.Book.Profile, lab.Book.Settings), lab.Book.Settings);
+
+            foreach (string line in new[] { "Mobile: 9800011122 / 0261-2345678", "Email: reports@sunrisepathology.in" })
+            {
+                Op op = sheet.Pages[0].Find(o => o.Text == line);
+                Assert.True(op.Box.Width >= Sheets.Width(line, op.Font), line);
+            }
+        }
+
+        [Fact]
         public void A_long_report_runs_onto_continued_pages_and_paper_leaves_the_letterhead_off()
         {
             Lab lab = Given.SeededLab();

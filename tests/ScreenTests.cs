@@ -44,6 +44,10 @@ namespace DorlaNor.Tests
             DataGridView recent = Given.All<DataGridView>(page)[0];
             Assert.Equal(report.Number, recent.Rows[0].Cells["number"].Value);
             Assert.Contains(Given.All<Label>(page), l => l.Text == _lab.ActiveTests().ToString());
+
+            // The top row is the current one, and a double-click there opens the report.
+            Given.DoubleClick(recent, 0);
+            Assert.Equal("view", _shell.CurrentPage);
         }
 
         [Fact]
@@ -68,6 +72,56 @@ namespace DorlaNor.Tests
             Assert.Equal(typed, report.Results.ConvertAll(r => r.Result).ToArray());
             Assert.Equal(new[] { ResultFlag.None, ResultFlag.Low, ResultFlag.High }, report.Results.ConvertAll(r => r.Flag).ToArray());
             Assert.Equal("view", _shell.CurrentPage);
+        }
+
+        [Fact]
+        public void New_report_adds_a_new_patient_from_its_dialog_and_saves_the_draft_for_him()
+        {
+            Assert.Equal("", _lab.SavePatient(new Patient { Name = "Ravi Kumar", Age = 40 }));
+            Assert.Equal("", _lab.SavePatient(new Patient { Name = "Anita Desai", Age = 33 }));
+            NewReportPage page = (NewReportPage)Show("newreport");
+            Given.Answer<PatientDialog>(dialog =>
+            {
+                Given.All<PaddedBox>(dialog)[0].Text = "Suresh Patel";
+                Given.All<PaddedBox>(dialog)[1].Text = "58";
+                Given.Click(dialog, "Save patient");
+            });
+            Given.Click(page, "New patient");
+            Assert.Contains(Given.All<Label>(page), l => l.Text == "Existing patient: Suresh Patel");
+
+            Given.Click(page, "Choose tests");
+            Given.All<ListBox>(page)[0].SelectedIndex = 0;
+            Given.Click(page, "Add profile");
+            Given.Click(page, "Enter results");
+            Given.Click(page, "Save as draft");
+            Report draft = Assert.Single(_lab.Book.Reports);
+            Assert.True(draft.IsDraft);
+            Assert.Equal(_lab.Book.Patients[2].Id, draft.PatientId);
+        }
+
+        [Fact]
+        public void Results_flag_follows_each_typed_value_and_the_test_remarks_reach_the_report()
+        {
+            _lab.TestByName("Serum Iron").DefaultRemarks = "Fasting sample preferred";
+            NewReportPage page = (NewReportPage)Show("newreport");
+            page.TypePatient("Sita Devi", "35", "9000000002");
+            Given.Click(page, "Choose tests");
+            ListBox tests = Given.All<ListBox>(page)[1];
+            tests.SelectedItem = Find(tests, "Serum Iron");
+            Given.Click(page, "Add test");
+            Given.Click(page, "Enter results");
+            DataGridView results = Given.All<DataGridView>(page).Find(g => g.Visible);
+            Assert.Equal("Fasting sample preferred", results.Rows[0].Cells["remarks"].Value);
+
+            // Limits 60 - 170: the flag changes as soon as the cell is left.
+            foreach (string[] typed in new[] { new[] { "200", "H" }, new[] { "40", "L" }, new[] { "100", "" } })
+            {
+                Given.Type(results, 0, typed[0]);
+                results.EndEdit();
+                Assert.Equal(typed[1], results.Rows[0].Cells["flag"].Value);
+            }
+            Given.Click(page, "Save and preview");
+            Assert.Equal("Fasting sample preferred", Assert.Single(_lab.Book.Reports).Results[0].Remarks);
         }
 
         [Fact]
@@ -129,24 +183,15 @@ namespace DorlaNor.Tests
         [Fact]
         public void Whatsapp_web_saves_the_pdf_puts_it_on_the_clipboard_and_opens_the_chat()
         {
-            // The desktop's opener is replaced by one that notes what it was asked to open.
-            string bin = Given.Folder(), asked = Path.Combine(bin, "asked.txt");
-            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + asked + "'\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            try
-            {
-                Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
-                _shell.OpenReport(report.Number);
-                Given.Click(_shell.CurrentPageObject, "WhatsApp Web");
+            string asked = Given.Opener();
+            Report report = Given.IssuedReport(_lab, "Thyroid Profile", "150", "6.0", "2.0");
+            _shell.OpenReport(report.Number);
+            Given.Click(_shell.CurrentPageObject, "WhatsApp Web");
 
-                string pdf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "DorlaNor Reports", "Report-" + report.Number + ".pdf");
-                Assert.True(File.Exists(pdf));
-                Assert.Equal(new[] { pdf }, (string[])Clipboard.GetDataObject().GetData(DataFormats.FileDrop));
-                Assert.StartsWith("https://web.whatsapp.com/send?phone=919000000001&text=", File.ReadAllText(asked));
-            }
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            string pdf = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "DorlaNor Reports", "Report-" + report.Number + ".pdf");
+            Assert.True(File.Exists(pdf));
+            Assert.Equal(new[] { pdf }, (string[])Clipboard.GetDataObject().GetData(DataFormats.FileDrop));
+            Assert.StartsWith("https://web.whatsapp.com/send?phone=919000000001&text=", Given.Opened(asked));
         }
 
         [Fact]
@@ -172,6 +217,48 @@ namespace DorlaNor.Tests
             Given.Click(page, "Report for this patient");
             Assert.Equal("newreport", _shell.CurrentPage);
             Assert.Contains(Given.All<Label>(_shell.CurrentPageObject), l => l.Text == "Existing patient: Mohan Lal");
+        }
+
+        [Fact]
+        public void A_refused_save_leaves_the_patient_doctor_test_and_laboratory_as_they_were()
+        {
+            Assert.Equal("", _lab.SavePatient(new Patient { Name = "Ravi Kumar", Mobile = "9000000001" }));
+            Assert.Equal("", _lab.SaveDoctor(new Doctor { Name = "Dr. Mehta" }));
+            _lab.Book.Profile.Name = "Sunrise Pathology";
+
+            PageBase page = Show("patients");
+            DataGridView patients = Given.All<DataGridView>(page)[0];
+            Given.Answer<PatientDialog>(dialog =>
+            {
+                Given.All<PaddedBox>(dialog)[0].Text = "";
+                Given.Click(dialog, "Save patient");
+                Given.Click(dialog, "Cancel");
+            });
+            Given.DoubleClick(patients, 0);
+            Given.Answer<PatientDialog>(dialog =>
+            {
+                Given.All<PaddedBox>(dialog)[2].Text = "12345";
+                Given.Click(dialog, "Save patient");
+            });
+            Given.DoubleClick(patients, 0);
+            Assert.Contains("The mobile number looks too short", File.ReadAllText(Msg.QuietLog));
+
+            // Each dialog is closed from its title bar once the empty name was refused.
+            Given.Answer<DoctorDialog>(dialog => { Given.All<PaddedBox>(dialog)[0].Text = " "; Given.Click(dialog, "Save doctor"); });
+            Given.Click(Show("doctors"), "Edit");
+            Given.Answer<TestDialog>(dialog => { Given.All<PaddedBox>(dialog)[0].Text = ""; Given.Click(dialog, "Save test"); });
+            Given.Click(Show("tests"), "Edit");
+            page = Show("lab");
+            Given.All<PaddedBox>(page)[0].Text = "";
+            Given.Click(page, "Save laboratory profile");
+            _lab.Save();
+
+            Book book = new Store(_lab.Store.Folder).Load();
+            Assert.Equal("Ravi Kumar", book.Patients[0].Name);
+            Assert.Equal("9000000001", book.Patients[0].Mobile);
+            Assert.Equal("Dr. Mehta", book.Doctors[0].Name);
+            Assert.DoesNotContain(book.Tests, t => t.Name == "");
+            Assert.Equal("Sunrise Pathology", book.Profile.Name);
         }
 
         [Fact]
@@ -258,9 +345,12 @@ namespace DorlaNor.Tests
             Given.All<CheckBox>(page).Find(c => c.Text == "Print the method").Checked = false;
             Given.Click(page, "Save options");
             Given.Click(page, "Back up now");
+            string asked = Given.Opener();
+            Given.Click(page, "Open the folder");
 
             Assert.False(new Store(_lab.Store.Folder).Load().Settings.ShowMethod);
             Assert.Contains("A copy is now at:", File.ReadAllText(Msg.QuietLog));
+            Assert.Equal(_lab.Store.BackupRoot(_lab.Book), Given.Opened(asked).Trim());
         }
 
         static object Find(ListBox list, string start)
