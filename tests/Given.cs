@@ -132,10 +132,10 @@ namespace DorlaNor.Tests
             Application.DoEvents();
         }
 
-        static void Raise(Control control, string handler, EventArgs args)
+        static void Raise(DataGridView grid, string handler, EventArgs args)
         {
             typeof(DataGridView).GetMethod(handler, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
-                null, new[] { args.GetType() }, null).Invoke(control, new object[] { args });
+                null, new[] { args.GetType() }, null).Invoke(grid, new object[] { args });
         }
 
         /// <summary>Puts first on the PATH an xdg-open that only notes what it is asked to open, in the file returned.</summary>
