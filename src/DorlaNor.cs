@@ -95,7 +95,7 @@ namespace DorlaNor
             {
                 TestProfile p = Shell.App.Book.Profiles[i];
                 if (!p.Active && !_showInactive.Checked) continue;
-                if (q.Length > 0 && (p.Name + " " + p.PrintName + " " + p.SampleType).ToLowerInvariant().IndexOf(q, StringComparison.Ordinal) < 0)
+                if (q.Length > 0 && (p.Name + " " + p.PrintName + " " + Shell.App.Book.CategoryNameOf(p.CategoryId) + " " + p.SampleType).ToLowerInvariant().IndexOf(q, StringComparison.Ordinal) < 0)
                     continue;
                 int r = _grid.Rows.Add(p.Name, p.Heading, Shell.App.Book.CategoryNameOf(p.CategoryId), p.Members.Count.ToString(CultureInfo.InvariantCulture), p.SampleType, p.Active ? "Active" : "Inactive");
                 // The row keeps only the profile id; handlers look the profile up again through
@@ -139,13 +139,16 @@ namespace DorlaNor
         private void SelectIds(List<int> ids)
         {
             _grid.ClearSelection();
+            // Setting the current cell selects that row alone, so it is set once, on the first
+            // row found, before the rows are selected.
+            bool first = true;
             for (int i = 0; i < _grid.Rows.Count; i++)
             {
                 object tag = _grid.Rows[i].Tag;
                 if (tag != null && ids.Contains((int)tag))
                 {
+                    if (first) { _grid.CurrentCell = _grid.Rows[i].Cells[0]; first = false; }
                     _grid.Rows[i].Selected = true;
-                    _grid.CurrentCell = _grid.Rows[i].Cells[0];
                 }
             }
         }
@@ -205,11 +208,14 @@ namespace DorlaNor
         {
             TestProfile work = Selected();
             if (work == null) { Msg.Info("Pick a profile first."); return; }
+            TestProfile before = work.Copy();
             using (ProfileDialog dialog = new ProfileDialog(Shell, work, false))
             {
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 string problem = Shell.App.SaveProfile(work, dialog.MemberIds);
-                if (problem.Length > 0) { Msg.Warn(problem); return; }
+                // The dialog has already written into the stored profile, so a refused save puts
+                // the profile back as it was.
+                if (problem.Length > 0) { Shell.App.Book.Profiles[Shell.App.Book.Profiles.IndexOf(work)] = before; Msg.Warn(problem); return; }
                 Fill();
                 Shell.Toast("Profile " + work.Name + " updated.");
             }

@@ -556,6 +556,7 @@ namespace DorlaNor {
                 r.ReferenceRange = test.RangeFor(gender);
                 r.Method = test.Method;
                 r.Group = test.Group;
+                r.Remarks = test.DefaultRemarks;
                 string presumed = DefaultResultOf(test);
                 if (presumed.Length > 0) r.Result = presumed;
                 fresh.Add(r);

@@ -225,41 +225,43 @@ namespace DorlaNor
 
         private void ChooseImage(bool logo)
         {
-            OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = "Picture (*.png;*.jpg;*.jpeg;*.bmp)|*.png;*.jpg;*.jpeg;*.bmp";
-            if (dialog.ShowDialog(this) != DialogResult.OK) return;
-
-            // Check that it actually decodes before it's stored, so a wrong file shows up now.
-            try
+            using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                // LoadImage can either return null or throw for a bad file. Both cases leave the
-                // stored path and the name label unchanged.
-                Image picture = ReportContentFactory.LoadImage(dialog.FileName);
-                if (picture == null)
+                dialog.Filter = "Picture (*.png;*.jpg;*.jpeg;*.bmp)|*.png;*.jpg;*.jpeg;*.bmp";
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+
+                // Check that it actually decodes before it's stored, so a wrong file shows up now.
+                try
                 {
-                    Msg.Warn("That file could not be read as a picture.");
+                    // LoadImage can either return null or throw for a bad file. Both cases leave the
+                    // stored path and the name label unchanged.
+                    Image picture = ReportContentFactory.LoadImage(dialog.FileName);
+                    if (picture == null)
+                    {
+                        Msg.Warn("That file could not be read as a picture.");
+                        return;
+                    }
+                    if (logo) _logoPreview.Image = picture;
+                    else _signPreview.Image = picture;
+                }
+                catch (Exception e)
+                {
+                    Msg.Warn(e.Message);
                     return;
                 }
-                if (logo) _logoPreview.Image = picture;
-                else _signPreview.Image = picture;
-            }
-            catch (Exception e)
-            {
-                Msg.Warn(e.Message);
-                return;
-            }
 
-            // The path is stored only after the picture decoded. Like Remove, it goes to the
-            // in-memory profile and reaches disk on the next Save.
-            if (logo)
-            {
-                Shell.App.Book.Profile.LogoPath = dialog.FileName;
-                _logoName.Text = ShortPath(dialog.FileName);
-            }
-            else
-            {
-                Shell.App.Book.Profile.SignaturePath = dialog.FileName;
-                _signName.Text = ShortPath(dialog.FileName);
+                // The path is stored only after the picture decoded. Like Remove, it goes to the
+                // in-memory profile and reaches disk on the next Save.
+                if (logo)
+                {
+                    Shell.App.Book.Profile.LogoPath = dialog.FileName;
+                    _logoName.Text = ShortPath(dialog.FileName);
+                }
+                else
+                {
+                    Shell.App.Book.Profile.SignaturePath = dialog.FileName;
+                    _signName.Text = ShortPath(dialog.FileName);
+                }
             }
         }
 

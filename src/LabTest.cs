@@ -76,6 +76,9 @@ namespace DorlaNor
         public System.Collections.Generic.List<ProfileMember> Members
             = new System.Collections.Generic.List<ProfileMember>();
 
+        /// <summary>A field-by-field copy, to put the profile back when its edit is refused.</summary>
+        public TestProfile Copy() { return (TestProfile)MemberwiseClone(); }
+
         /// <summary>
         /// The trimmed print name if there is one, otherwise the trimmed name.
         /// </summary>

@@ -32,11 +32,11 @@ namespace DorlaNor
         public Book Load()
         {
             // The .bak copy is the file as it stood before the last save. If copying it fails, the
-            // error is ignored and the missing file yields an empty book below.
+            // book is read from the .bak copy itself, so it is never taken for an empty one.
             if (!File.Exists(FilePath) && File.Exists(FilePath + ".bak"))
             {
                 try { File.Copy(FilePath + ".bak", FilePath, true); }
-                catch (Exception) { }
+                catch (Exception) { return LoadFrom(FilePath + ".bak"); }
             }
             if (!File.Exists(FilePath)) return new Book();
             return LoadFrom(FilePath);

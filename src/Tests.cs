@@ -122,9 +122,9 @@ namespace DorlaNor
 
                 if (query.Length > 0)
                 {
-                    // Matches name, short name, unit and method. Both sides are lower-cased with
-                    // the invariant culture before the ordinal search.
-                    string haystack = (test.Name + " " + test.ShortName + " " + test.Unit + " " + test.Method).ToLowerInvariant();
+                    // Matches name, code, short name, unit and method. Both sides are lower-cased
+                    // with the invariant culture before the ordinal search.
+                    string haystack = (test.Name + " " + test.Code + " " + test.ShortName + " " + test.Unit + " " + test.Method).ToLowerInvariant();
                     if (haystack.IndexOf(query, StringComparison.Ordinal) < 0) continue;
                 }
 
@@ -233,13 +233,16 @@ namespace DorlaNor
         void SelectIds(List<int> ids)
         {
             _grid.ClearSelection();
+            // Setting the current cell selects that row alone, so it is set once, on the first
+            // row found, before the rows are selected.
+            bool first = true;
             for (int i = 0; i < _grid.Rows.Count; i++)
             {
                 object tag = _grid.Rows[i].Tag;
                 if (tag != null && ids.Contains((int)tag))
                 {
+                    if (first) { _grid.CurrentCell = _grid.Rows[i].Cells[0]; first = false; }
                     _grid.Rows[i].Selected = true;
-                    _grid.CurrentCell = _grid.Rows[i].Cells[0];
                 }
             }
         }

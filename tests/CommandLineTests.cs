@@ -21,6 +21,7 @@ namespace DorlaNor.Tests
             Book book = new Store(folder).Load();
             Assert.Equal(Catalog.Profiles.Length, book.Profiles.Count);
             Assert.Contains(book.Tests, t => t.Name == "Haemoglobin");
+            Assert.Equal("Citrate plasma", book.Tests.Find(t => t.Name == "Prothrombin Time").SampleType);
             string today = DateTime.Today.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
             Assert.True(File.Exists(Path.Combine(folder, "backup", "lab-" + today + ".dat")));
         }

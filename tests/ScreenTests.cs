@@ -326,6 +326,17 @@ namespace DorlaNor.Tests
             TestProfile saved = _lab.ProfileByName("Zinc and Iron");
             Assert.Equal(new[] { "Serum Ferritin", "Serum Iron" },
                 saved.Members.ConvertAll(m => _lab.Book.TestOf(m.TestId).Name).ToArray());
+
+            // A name another profile has is refused, and the edited profile keeps its own.
+            string first = _lab.Book.Profiles[0].Name;
+            Given.Answer<ProfileDialog>(dialog => { Given.All<PaddedBox>(dialog)[0].Text = "Zinc and Iron"; Given.Click(dialog, "Save profile"); });
+            Given.Click(page, "Edit");
+            Assert.Equal(first, _lab.Book.Profiles[0].Name);
+            Assert.Contains("There is already a profile called Zinc and Iron", File.ReadAllText(Msg.QuietLog));
+
+            // The search finds profiles by their category too.
+            Given.All<PaddedBox>(page)[0].Text = "haematology";
+            Assert.Contains(Given.All<DataGridView>(page)[0].Rows.Cast<DataGridViewRow>(), r => (string)r.Cells["name"].Value == "Coagulation Profile");
         }
 
         [Fact]
