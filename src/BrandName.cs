@@ -100,9 +100,11 @@ namespace DorlaNor
         // One glyph with trailing blanks measured: GenericTypographic drops trailing spaces by default.
         static float Measure(Graphics g, string text, Font font)
         {
-            StringFormat format = StringFormat.GenericTypographic;
-            format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
-            return g.MeasureString(text, font, PointF.Empty, format).Width;
+            using (StringFormat format = StringFormat.GenericTypographic)
+            {
+                format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
+                return g.MeasureString(text, font, PointF.Empty, format).Width;
+            }
         }
         public static Bitmap Wordmark(string text, float emPixels)
         {

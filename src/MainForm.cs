@@ -151,9 +151,10 @@ namespace DorlaNor
         {
             try
             {
-                using (System.IO.Stream s = System.Reflection.Assembly.GetExecutingAssembly()
-                    .GetManifestResourceStream("DorlaNor.logo.png"))
-                    return s == null ? null : Image.FromStream(s);
+                // The stream stays open for as long as the picture, which reads from it when painted.
+                System.IO.Stream s = System.Reflection.Assembly.GetExecutingAssembly()
+                    .GetManifestResourceStream("DorlaNor.logo.png");
+                return s == null ? null : Image.FromStream(s);
             }
             catch (Exception) { return null; }
         }
@@ -255,6 +256,8 @@ namespace DorlaNor
                 default: p = new DashboardPage(this); break;
             }
             _host.Controls.Clear();
+            // The page left is let go of once the click or key that left it has been handled.
+            if (_page != null && IsHandleCreated) BeginInvoke(new MethodInvoker(_page.Dispose));
             _page = p;
             _host.Controls.Add(p);
             _current = key;
@@ -284,7 +287,7 @@ namespace DorlaNor
         public void RefreshCurrent()
         {
             if (_page != null) _page.Reload();
-            _labName.Text = App.Book.Profile.Name;
+            _labName.Text = App.Book.Profile.Name.Trim().Length > 0 ? App.Book.Profile.Name : "Laboratory profile not set";
         }
 
         public string CurrentPage { get { return _current; } }

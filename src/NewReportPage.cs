@@ -176,9 +176,9 @@ namespace DorlaNor
             _patientSearch = new PaddedBox();
             _patientSearch.Location = new Point(18, 58);
             _patientSearch.Width = left - 170;
-            // Any change to the search drops the earlier pick from the list, so the patient is
-            // decided again from the typed text.
-            _patientSearch.TextChanged += delegate { _chosenId = 0; FillPatients(); };
+            // Any typing in the search drops the earlier pick from the list, so the patient is
+            // decided again from the typed text. A pick writing its own name keeps the pick.
+            _patientSearch.TextChanged += delegate { if (!_filling) _chosenId = 0; FillPatients(); };
             pick.Controls.Add(_patientSearch);
 
             Button add = Theme.GhostButton("+ New patient");
@@ -384,11 +384,11 @@ namespace DorlaNor
                     return;
                 }
 
-                // An exact name in the book wins over a half-typed new one.
-                int exact = ExactPatientId(search);
+                // An exact name in the book wins over a half-typed new one; a patient picked from
+                // the list wins over another of the same name.
+                int exact = _chosenId > 0 ? _chosenId : ExactPatientId(search);
                 if (exact > 0)
                 {
-                    _chosenId = 0;
                     _patientId = exact;
                     _transientPatient = null;
                     ShowNewPatientRow(false);
@@ -541,10 +541,10 @@ namespace DorlaNor
             else
             {
                 _editing.DoctorId = 0;
-                // The typed doctor replaces the printed name only when something is typed. An
-                // empty box leaves the saved name as it is, with DoctorId 0.
+                // The typed doctor replaces the printed name, as on a new report. An empty box
+                // leaves no referring doctor.
                 string typed = _typedDoctorBox == null ? "" : _typedDoctorBox.Text.Trim();
-                if (typed.Length > 0) { _editing.DoctorName = typed; _editing.DoctorQualification = ""; _editing.DoctorRegNo = ""; }
+                _editing.DoctorName = typed; _editing.DoctorQualification = ""; _editing.DoctorRegNo = "";
             }
             // Date drops the picker's time of day.
             if (_collectionPicker != null) _editing.CollectionDate = _collectionPicker.Value.Date;
@@ -773,7 +773,8 @@ namespace DorlaNor
         private void RemoveChosen()
         {
             if (_chosenList.SelectedIndex < 0) return;
-            _lines.RemoveAt(_chosenList.SelectedIndex);
+            // The list leaves out lines whose test is gone, so the line is found by its test.
+            _lines.RemoveAll(l => l.TestId == ((TestChoice)_chosenList.SelectedItem).Id);
             FillChosen();
         }
 
@@ -788,7 +789,7 @@ namespace DorlaNor
                 string text = test.Name;
                 // A test that came from a profile is shown after the profile's name.
                 if (_lines[index].ProfileName.Length > 0) text = _lines[index].ProfileName + "  ›  " + test.Name;
-                _chosenList.Items.Add(text);
+                _chosenList.Items.Add(new TestChoice(test.Id, text));
             }
             _chosenSummary.Text = _lines.Count.ToString(CultureInfo.InvariantCulture) + " test(s) chosen";
         }
@@ -1052,9 +1053,10 @@ namespace DorlaNor
             if (createError.Length > 0) { Msg.Warn(createError); return; }
 
             string gradeError = Shell.App.SaveResults(report, results, remarks, preview);
-            // For a new report, an error from SaveResults stops the flow only when previewing. As
-            // a draft, the created report stays and the flow goes on.
-            if (gradeError.Length > 0 && preview) { Msg.Warn(gradeError); return; }
+            // For a new report, an error from SaveResults stops the flow only when previewing; the
+            // created report is then edited by the next save, not made again. As a draft, the
+            // created report stays and the flow goes on.
+            if (gradeError.Length > 0 && preview) { _editing = report; Msg.Warn(gradeError); return; }
             Shell.Toast("Report " + report.Number + " saved as " + (preview ? "issued" : "draft") + "." + (_transientPatient != null ? " Patient kept on the report only." : ""));
             // The fields carried between steps are reset, so the next report does not take this
             // one's patient, lines or edit target.

@@ -186,6 +186,8 @@ namespace DorlaNor
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                     g.DrawImage(bitmap, 0, 0, resized.Width, resized.Height);
                 }
+                // A copy made here is let go of; the caller's own picture stays theirs.
+                if (bitmap != image) bitmap.Dispose();
                 bitmap = resized;
             }
             // The name must be unique on the page, because the writer lists each image under it in
@@ -203,6 +205,7 @@ namespace DorlaNor
                 HPt = box.Height * 72f / _dpi,
             };
             Images.Add(art);
+            if (bitmap != image) bitmap.Dispose();
             // An image fills the unit square, so the cm matrix scales it to WPt by HPt and moves
             // it to XPt, YPt. q and Q keep that matrix from reaching later drawing.
             _ops.Append("q ")

@@ -167,7 +167,8 @@ namespace DorlaNor
                     offsets[imageNumber] = output.Position;
                     WriteAscii(output, imageNumber.ToString(CultureInfo.InvariantCulture) + " 0 obj\n<< /Type /XObject /Subtype /Image /Width " +
                         page.Width.ToString(CultureInfo.InvariantCulture) + " /Height " + page.Height.ToString(CultureInfo.InvariantCulture) +
-                        " /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /Length " +
+                        " /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /FlateDecode /DecodeParms << /Predictor 15 /Colors 3 /BitsPerComponent 8 /Columns " +
+                        page.Width.ToString(CultureInfo.InvariantCulture) + " >> /Length " +
                         pixel.Length.ToString(CultureInfo.InvariantCulture) + " >>\nstream\n");
                     output.Write(pixel, 0, pixel.Length);
                     WriteAscii(output, "\nendstream\nendobj\n");
@@ -216,6 +217,7 @@ namespace DorlaNor
                 {
                     int sourceRow = bottomUp ? height - 1 - y : y;
                     System.Runtime.InteropServices.Marshal.Copy(new IntPtr(data.Scan0.ToInt64() + (long)sourceRow * sourceStride), row, 0, sourceStride);
+                    // Each row starts with its filter byte, 0 for none, as /Predictor 15 tells the reader.
                     raw[offset++] = 0;
                     // GDI+ stores each pixel as blue, green, red; PDF wants red, green, blue.
                     for (int x = 0; x < width * 3; x += 3) { raw[offset++] = row[x + 2]; raw[offset++] = row[x + 1]; raw[offset++] = row[x]; }

@@ -81,6 +81,7 @@ namespace DorlaNor
 
             // Old pages are removed before the null check, so a missing report never leaves a
             // stale sheet on screen.
+            DropPages();
             _pages.Controls.Clear();
             if (_report == null) {
                 _caption.Text = "That report is not in the book any more.";
@@ -110,6 +111,21 @@ namespace DorlaNor
             // Centring runs after the pages are added, because the auto-sized flow panel only
             // takes its width from them.
             CentrePages();
+        }
+
+        /// <summary>Lets go of the rendered pages and their pictures.</summary>
+        private void DropPages() {
+            for (int p = _pages.Controls.Count - 1; p >= 0; p--) {
+                var pic = (PictureBox)_pages.Controls[p];
+                Image picture = pic.Image;
+                pic.Dispose();
+                picture.Dispose();
+            }
+        }
+
+        protected override void Dispose(bool disposing) {
+            if (disposing) DropPages();
+            base.Dispose(disposing);
         }
 
         private void Print() {
@@ -430,21 +446,22 @@ namespace DorlaNor
         }
 
         private void SavePdf() {
-            if (_sheet == null) return;
+            if (_sheet == null || _report == null) return;
 
-            var dialog = new SaveFileDialog();
-            dialog.Filter = "PDF file (*.pdf)|*.pdf";
-            dialog.FileName = "Report-" + _report.Number + ".pdf";
-            if (dialog.ShowDialog(this) != DialogResult.OK) return;
+            using (var dialog = new SaveFileDialog()) {
+                dialog.Filter = "PDF file (*.pdf)|*.pdf";
+                dialog.FileName = "Report-" + _report.Number + ".pdf";
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
 
-            try {
-                _sheet.SavePdf(dialog.FileName);
-                Shell.Toast("Saved " + dialog.FileName);
-                // This opens the PDF with whatever program Windows associates with .pdf.
-                if (Msg.Confirm("Saved to:\n" + dialog.FileName + "\n\nOpen it now?"))
-                    MainForm.Launch(dialog.FileName);
-            } catch (Exception caught) {
-                Msg.Warn("The PDF could not be written: " + caught.Message);
+                try {
+                    _sheet.SavePdf(dialog.FileName);
+                    Shell.Toast("Saved " + dialog.FileName);
+                    // This opens the PDF with whatever program Windows associates with .pdf.
+                    if (Msg.Confirm("Saved to:\n" + dialog.FileName + "\n\nOpen it now?"))
+                        MainForm.Launch(dialog.FileName);
+                } catch (Exception caught) {
+                    Msg.Warn("The PDF could not be written: " + caught.Message);
+                }
             }
         }
 

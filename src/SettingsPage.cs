@@ -380,7 +380,7 @@ namespace DorlaNor
                         y += 38;
                         g.DrawString("Test page for the printer", head, ink, e.MarginBounds.Left, y);
                         y += 26;
-                        g.DrawLine(new Pen(accent, 1.4f), e.MarginBounds.Left, y, e.MarginBounds.Right, y);
+                        using (Pen rule = new Pen(accent, 1.4f)) g.DrawLine(rule, e.MarginBounds.Left, y, e.MarginBounds.Right, y);
                         y += 14;
                         string[] lines = new string[] {
                             "Laboratory: " + Shell.App.Book.Profile.Name,
@@ -407,12 +407,14 @@ namespace DorlaNor
 
         private void ChooseFolder()
         {
-            FolderBrowserDialog dialog = new FolderBrowserDialog();
-            dialog.Description = "Where should the daily copies go?";
-            if (dialog.ShowDialog(this) != DialogResult.OK) return;
-            Shell.App.Book.Settings.BackupFolder = dialog.SelectedPath;
-            Shell.App.Save();
-            Refresh();
+            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+            {
+                dialog.Description = "Where should the daily copies go?";
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                Shell.App.Book.Settings.BackupFolder = dialog.SelectedPath;
+                Shell.App.Save();
+                Refresh();
+            }
         }
 
         private void BackupNow()
@@ -428,26 +430,28 @@ namespace DorlaNor
 
         private void Restore()
         {
-            OpenFileDialog dialog = new OpenFileDialog();
-            dialog.Filter = "DorlaNor backup (*.dat)|*.dat|All files (*.*)|*.*";
-            dialog.InitialDirectory = Shell.Store.BackupRoot(Shell.App.Book);
-            if (dialog.ShowDialog(this) != DialogResult.OK) return;
-            if (!Msg.Confirm("Replace everything now in the book with the contents of:\n\n" + dialog.FileName
-                           + "\n\nA copy of the present book is written first, so this can be undone by restoring it.")) return;
-            try
+            using (OpenFileDialog dialog = new OpenFileDialog())
             {
-                // Written first, so if this copy fails the catch runs and the book is never
-                // replaced without a copy.
-                Shell.Store.BackupNow(Shell.App.Book);
-                // If reading the file fails, the current book stays in place.
-                Book restored = Shell.Store.Restore(dialog.FileName);
-                Shell.App.Book = restored;
-                // Saved at once so the data file holds the restored records.
-                Shell.App.Save();
-                Msg.Info("The book has been restored. Every screen now shows the restored records.");
-                Shell.ShowPage("dashboard");
+                dialog.Filter = "DorlaNor backup (*.dat)|*.dat|All files (*.*)|*.*";
+                dialog.InitialDirectory = Shell.Store.BackupRoot(Shell.App.Book);
+                if (dialog.ShowDialog(this) != DialogResult.OK) return;
+                if (!Msg.Confirm("Replace everything now in the book with the contents of:\n\n" + dialog.FileName
+                               + "\n\nA copy of the present book is written first, so this can be undone by restoring it.")) return;
+                try
+                {
+                    // Written first, so if this copy fails the catch runs and the book is never
+                    // replaced without a copy.
+                    Shell.Store.BackupNow(Shell.App.Book);
+                    // If reading the file fails, the current book stays in place.
+                    Book restored = Shell.Store.Restore(dialog.FileName);
+                    Shell.App.Book = restored;
+                    // Saved at once so the data file holds the restored records.
+                    Shell.App.Save();
+                    Msg.Info("The book has been restored. Every screen now shows the restored records.");
+                    Shell.ShowPage("dashboard");
+                }
+                catch (Exception e) { Msg.Warn("That file could not be restored: " + e.Message); }
             }
-            catch (Exception e) { Msg.Warn("That file could not be restored: " + e.Message); }
         }
 
         private static void OpenFolder(string path)

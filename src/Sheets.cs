@@ -99,7 +99,8 @@ namespace DorlaNor
                 {
                     try
                     {
-                        using (Font probe = new Font(families[i], 9f)) { }
+                        // A family that is not installed throws here; a Font would quietly take another.
+                        using (FontFamily probe = new FontFamily(families[i])) { }
                         _family = families[i];
                         return _family;
                     }

@@ -82,12 +82,13 @@ namespace DorlaNor.Tests
             NewReportPage page = (NewReportPage)Show("newreport");
             Given.Answer<PatientDialog>(dialog =>
             {
-                Given.All<PaddedBox>(dialog)[0].Text = "Suresh Patel";
+                // The same name as the first patient: the one just added is still the one picked.
+                Given.All<PaddedBox>(dialog)[0].Text = "Ravi Kumar";
                 Given.All<PaddedBox>(dialog)[1].Text = "58";
                 Given.Click(dialog, "Save patient");
             });
             Given.Click(page, "New patient");
-            Assert.Contains(Given.All<Label>(page), l => l.Text == "Existing patient: Suresh Patel");
+            Assert.Contains(Given.All<Label>(page), l => l.Text == "Existing patient: Ravi Kumar");
 
             Given.Click(page, "Choose tests");
             Given.All<ListBox>(page)[0].SelectedIndex = 0;
@@ -112,6 +113,9 @@ namespace DorlaNor.Tests
             Given.Click(page, "Enter results");
             DataGridView results = Given.All<DataGridView>(page).Find(g => g.Visible);
             Assert.Equal("Fasting sample preferred", results.Rows[0].Cells["remarks"].Value);
+            // Issuing with nothing filled in is refused; pressing it again later makes no second report.
+            Given.Click(page, "Save and preview");
+            Assert.Contains("Nothing has been filled in yet", File.ReadAllText(Msg.QuietLog));
 
             // Limits 60 - 170: the flag changes as soon as the cell is left.
             foreach (string[] typed in new[] { new[] { "200", "H" }, new[] { "40", "L" }, new[] { "100", "" } })
