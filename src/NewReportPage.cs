@@ -1059,8 +1059,11 @@ namespace DorlaNor
             if (gradeError.Length > 0 && preview) { _editing = report; Msg.Warn(gradeError); return; }
             Shell.Toast("Report " + report.Number + " saved as " + (preview ? "issued" : "draft") + "." + (_transientPatient != null ? " Patient kept on the report only." : ""));
             // The fields carried between steps are reset, so the next report does not take this
-            // one's patient, lines or edit target.
+            // one's patient, doctor, remarks, lines or edit target.
             _transientPatient = null;
+            _patientId = 0; _chosenId = 0; _doctorId = 0; _typedDoctor = "";
+            if (_patientSearch != null) _patientSearch.Text = "";
+            if (_remarksBox != null) _remarksBox.Text = "";
             // A new list is made instead of clearing the old one, which was passed to
             // CreateReport.
             _lines = new List<OrderLine>();
