@@ -1,134 +1,283 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
 namespace DorlaNor
 {
     /// <summary>
-    /// Shows the document as it will print, under a bar naming the printer. The window closes only
-    /// once printing has gone through.
+    /// Entry point for both the desktop program and its command-line modes. It returns 0 on success
+    /// and 2 when an export names a report that is not in the book.
     /// </summary>
-    public class PrintPreviewWindow : System.Windows.Forms.Form
+    public static class Program
     {
-        readonly System.Drawing.Printing.PrintDocument _document;
-        readonly System.Windows.Forms.PrintPreviewControl _view;
-        readonly System.Windows.Forms.Button _print;
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        static extern int SetCurrentProcessExplicitAppUserModelID(string appId);
 
-        public PrintPreviewWindow(System.Drawing.Printing.PrintDocument document, string title)
+        /// <summary>
+        /// Windows Forms and the clipboard need a single-threaded apartment, so the attribute stays
+        /// on Main.
+        /// </summary>
+        [STAThread]
+        public static int Main(string[] args)
         {
-            _document = document;
-            Text = "Print  " + title;
-            StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-            System.Drawing.Rectangle screen = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
-            // Capped at 1000 x 780 and kept 40 px inside the working area. For example, a 1366 x
-            // 728 working area gives 1000 x 688.
-            ClientSize = new System.Drawing.Size(Math.Min(1000, screen.Width - 40), Math.Min(780, screen.Height - 40));
-            MinimumSize = new System.Drawing.Size(620, 480);
-            BackColor = System.Drawing.Color.White;
-            ShowInTaskbar = false;
-            KeyPreview = true;
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            // The explicit app ID decides how Windows groups this program's taskbar buttons.
+            // Windows without this export throws, and the program starts anyway.
+            try { SetCurrentProcessExplicitAppUserModelID("Zalrerex.LabDesk.Desktop"); } catch { }
 
-            System.Windows.Forms.Panel bar = new System.Windows.Forms.Panel();
-            bar.Height = 84;
-            bar.BackColor = System.Drawing.Color.FromArgb(242, 246, 251);
-            // Draws a 1 px rule along the bar's bottom edge, which divides the bar from the
-            // preview.
-            bar.Paint += delegate(object sender, System.Windows.Forms.PaintEventArgs e) {
-                using (System.Drawing.Pen pen = new System.Drawing.Pen(System.Drawing.Color.FromArgb(223, 227, 240)))
-                    e.Graphics.DrawLine(pen, 0, bar.Height - 1, bar.Width, bar.Height - 1);
-            };
-            System.Windows.Forms.Label hint = new System.Windows.Forms.Label();
-            // An invalid PrinterSettings means the printer name is not usable, so the hint says no
-            // printer can be reached.
-            hint.Text = document.PrinterSettings.IsValid
-                ? "Printer: " + document.PrinterSettings.PrinterName
-                : "Windows cannot reach a printer.";
-            hint.AutoSize = false;
-            hint.AutoEllipsis = true;
-            hint.Height = 20;
-            hint.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            hint.Font = new System.Drawing.Font("Segoe UI", 8.5f);
-            hint.ForeColor = System.Drawing.Color.FromArgb(90, 103, 128);
-            hint.Location = new System.Drawing.Point(20, 32);
-            bar.Controls.Add(hint);
+            string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DorlaNor");
+            string page = "";
+            string shot = "";
+            string reportNumber = "";
+            string pdfPath = "";
+            string pngPath = "";
+            string dumpPath = "";
+            string clickName = "";
+            string patientText = "";
+            string patientAge = "";
+            string patientMobile = "";
+            string rowsArg = "";
+            string clickRow = "";
+            string keysArg = "";
+            string sizeArg = "";
+            string livePath = "";
+            bool importTestLibrary = false;
+            bool probeWhatsApp = false;
+            bool quiet = false;
+            // Arguments are read in order, and --wahave, --version and --help return at once, so
+            // arguments after them are never read.
+            foreach (string raw in args)
+            {
+                // Only the data folder has surrounding quotes trimmed. Every other value is taken
+                // exactly as typed after the "=".
+                if (raw.StartsWith("--data=", StringComparison.OrdinalIgnoreCase)) dataFolder = raw.Substring(7).Trim('"');
+                else if (raw.StartsWith("--page=", StringComparison.OrdinalIgnoreCase)) page = raw.Substring(7);
+                else if (raw.StartsWith("--shot=", StringComparison.OrdinalIgnoreCase)) shot = raw.Substring(7);
+                else if (raw.StartsWith("--report=", StringComparison.OrdinalIgnoreCase)) reportNumber = raw.Substring(9);
+                else if (raw.StartsWith("--pdf=", StringComparison.OrdinalIgnoreCase)) pdfPath = raw.Substring(6);
+                else if (raw.StartsWith("--png=", StringComparison.OrdinalIgnoreCase)) pngPath = raw.Substring(6);
+                else if (raw.StartsWith("--dump=", StringComparison.OrdinalIgnoreCase)) dumpPath = raw.Substring(7);
+                else if (raw.StartsWith("--click=", StringComparison.OrdinalIgnoreCase)) clickName = raw.Substring(8);
+                else if (raw.StartsWith("--patient=", StringComparison.OrdinalIgnoreCase)) patientText = raw.Substring(10);
+                else if (raw.StartsWith("--age=", StringComparison.OrdinalIgnoreCase)) patientAge = raw.Substring(6);
+                else if (raw.StartsWith("--mobile=", StringComparison.OrdinalIgnoreCase)) patientMobile = raw.Substring(9);
+                else if (raw.StartsWith("--rows=", StringComparison.OrdinalIgnoreCase)) rowsArg = raw.Substring(7);
+                else if (raw.StartsWith("--clickrow=", StringComparison.OrdinalIgnoreCase)) clickRow = raw.Substring(11);
+                else if (raw.StartsWith("--keys=", StringComparison.OrdinalIgnoreCase)) keysArg = raw.Substring(7);
+                else if (raw.StartsWith("--size=", StringComparison.OrdinalIgnoreCase)) sizeArg = raw.Substring(7);
+                else if (raw.StartsWith("--previewshot=", StringComparison.OrdinalIgnoreCase)) livePath = raw.Substring(14);
+                else if (raw == "--importlibrary") importTestLibrary = true;
+                else if (raw == "--waprobe") probeWhatsApp = true;
+                else if (raw == "--wahave") { Console.WriteLine("whatsapp installed: " + WhatsAppPaste.Installed()); return 0; }
+                else if (raw == "--quiet") quiet = true;
+                else if (raw == "--version") { Console.WriteLine("DorlaNor 1.0.0"); return 0; }
+                else if (raw == "--help" || raw == "/?") { Console.WriteLine(Help()); return 0; }
+            }
 
-            System.Windows.Forms.Button cancel = new System.Windows.Forms.Button();
-            cancel.Text = "CANCEL";
-            cancel.Size = new System.Drawing.Size(130, 48);
-            cancel.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            cancel.FlatAppearance.BorderColor = System.Drawing.Color.FromArgb(190, 199, 219);
-            cancel.BackColor = System.Drawing.Color.White;
-            cancel.ForeColor = System.Drawing.Color.FromArgb(16, 24, 40);
-            cancel.Font = new System.Drawing.Font("Segoe UI", 9.5f, System.Drawing.FontStyle.Bold);
-            cancel.Cursor = System.Windows.Forms.Cursors.Hand;
-            cancel.Click += delegate { Close(); };
-            bar.Controls.Add(cancel);
+            // The probe runs before the store is opened, so it neither reads nor seeds the book.
+            if (probeWhatsApp)
+            {
+                Msg.QuietLog = Path.Combine(Path.GetTempPath(), "dorlanor-quiet.log");
+                // The old log is deleted first so that the text printed below comes only from this
+                // probe.
+                try { File.Delete(Msg.QuietLog); } catch { }
+                Console.WriteLine("whatsapp probe: " + WhatsAppPaste.Put(pdfPath, false,
+                    delegate(string line) { Console.WriteLine("say: " + line); }));
+                if (File.Exists(Msg.QuietLog)) Console.WriteLine(File.ReadAllText(Msg.QuietLog));
+                return 0;
+            }
 
-            _print = new System.Windows.Forms.Button();
-            _print.Text = "PRINT";
-            _print.Size = new System.Drawing.Size(200, 48);
-            _print.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-            _print.FlatAppearance.BorderSize = 0;
-            _print.BackColor = System.Drawing.Color.FromArgb(25, 68, 139);
-            _print.ForeColor = System.Drawing.Color.White;
-            _print.Font = new System.Drawing.Font("Segoe UI", 11f, System.Drawing.FontStyle.Bold);
-            _print.Cursor = System.Windows.Forms.Cursors.Hand;
-            _print.Click += delegate { Print(); };
-            bar.Controls.Add(_print);
+            Store store = new Store(dataFolder);
+            Book book = store.Load();
+            Lab lab = new Lab(book, store);
+            // A book with no tests, no profiles or a blank lab name is seeded before anything else
+            // reads it.
+            if (book.Tests.Count == 0 || book.Profiles.Count == 0 || book.Profile.Name.Trim().Length == 0)
+                Library.Seed(lab);
+            // Book is read again from lab so that everything below works on the book Seed filled.
+            book = lab.Book;
+            // On a normal start the library merge runs quietly, and any failure only produces a
+            // note, so the program still opens. In --importlibrary mode the merge runs below
+            // instead, where an exception is not caught.
+            if (!importTestLibrary)
+            {
+                try
+                {
+                    int added;
+                    int topped;
+                    int tests = lab.ImportLibraryTests(out added);
+                    lab.ImportLibraryProfiles(out added, out topped);
+                    if (tests > 0 || added > 0 || topped > 0) Msg.Note("library: " + tests + " test(s), " + added + " profile(s) added, " + topped + " topped up");
+                }
+                catch (Exception ex) { Msg.Note("library merge skipped: " + ex.Message); }
+            }
 
-            System.EventHandler layout = delegate {
-                // Buttons sit against the right edge, and Max(20, …) keeps them from sliding past
-                // the left margin. At a 620 px bar, print starts at 400, cancel at 260, and the
-                // hint is 226 px wide.
-                _print.Left = Math.Max(20, bar.ClientSize.Width - _print.Width - 20);
-                _print.Top = 18;
-                cancel.Left = Math.Max(20, _print.Left - cancel.Width - 10);
-                cancel.Top = 18;
-                hint.Width = Math.Max(60, cancel.Left - hint.Left - 14);
-            };
-            bar.Resize += layout;
-            // Run once now, because the bar may not raise Resize before it is first shown.
-            layout(null, EventArgs.Empty);
+            if (importTestLibrary)
+            {
+                // a maintenance mode must not leave a window behind
+                int added;
+                int topped;
+                int tests = lab.ImportLibraryTests(out added);
+                lab.ImportLibraryProfiles(out added, out topped);
+                Console.WriteLine("library: " + tests + " test(s) added, " + added + " profile(s) added, " + topped + " profile(s) topped up");
+                Console.WriteLine("book now: " + book.Tests.Count + " tests, " + book.Profiles.Count + " profiles");
+                return 0;
+            }
 
-            _view = new System.Windows.Forms.PrintPreviewControl();
-            _view.Document = document;
-            _view.UseAntiAlias = true;
-            _view.BackColor = System.Drawing.Color.FromArgb(232, 236, 244);
-            _view.Zoom = 1.0;
+            // Export mode needs a report number plus at least one output. A bare --report falls
+            // through and opens that report in the window.
+            if (reportNumber.Length > 0 && (pdfPath.Length > 0 || pngPath.Length > 0 || dumpPath.Length > 0 || livePath.Length > 0))
+            {
+                Report report = book.ReportByNumber(reportNumber);
+                if (report == null) { Console.WriteLine("No such report: " + reportNumber); return 2; }
+                ReportContent content = ReportContentFactory.Build(report, book.Profile, book.Settings);
+                ReportSheet sheet = ReportSheet.Build(content, book.Settings);
+                // The preview capture returns early, so any --pdf, --png or --dump given with it
+                // is not written.
+                if (livePath.Length > 0)
+                {
+                    // The print preview is a Form, so it is shown at the top left
+                    // and drawn to a picture as it stands on screen.
+                    ReportSheet paper = sheet.ForPaper();
+                    using (PrintPreviewWindow live = new PrintPreviewWindow(paper.MakeDocument(null), content.DocumentName))
+                    {
+                        live.StartPosition = FormStartPosition.Manual;
+                        live.Location = new System.Drawing.Point(0, 0);
+                        live.Show();
+                        // Pumping messages on both sides of the pause lets the preview lay out and
+                        // paint its page before it is copied.
+                        Application.DoEvents();
+                        Thread.Sleep(400);
+                        Application.DoEvents();
+                        using (Bitmap shotBitmap = new Bitmap(live.Width, live.Height))
+                        {
+                            MainForm.DrawWhole(live, shotBitmap);
+                            shotBitmap.Save(livePath, ImageFormat.Png);
+                        }
+                        live.Close();
+                    }
+                    Console.WriteLine("preview " + livePath);
+                    return 0;
+                }
+                if (pdfPath.Length > 0)
+                {
+                    sheet.SavePdf(pdfPath);
+                    Console.WriteLine("pdf " + pdfPath + " (" + sheet.PageCount + " page(s), " + new FileInfo(pdfPath).Length + " bytes)");
+                }
+                if (pngPath.Length > 0)
+                {
+                    // Pages are drawn at 96 dpi, one bitmap per page.
+                    List<Bitmap> frames = sheet.RenderAll(96f);
+                    for (int i = 0; i < frames.Count; i++)
+                    {
+                        // A single page keeps the given name. Three pages for "out.png" become
+                        // out-1.png, out-2.png and out-3.png.
+                        string name = frames.Count == 1 ? pngPath : pngPath.Replace(".png", "-" + (i + 1) + ".png");
+                        frames[i].Save(name, ImageFormat.Png);
+                        Console.WriteLine("png " + name);
+                    }
+                }
+                if (dumpPath.Length > 0)
+                {
+                    StringBuilder text = new StringBuilder();
+                    text.AppendLine("report " + report.Number + "  patient " + report.PatientName);
+                    text.AppendLine("columns: " + Joining(content));
+                    for (int i = 0; i < content.Rows.Count; i++)
+                    {
+                        ReportRow row = content.Rows[i];
+                        // Panel header rows start with "== " and other rows are indented, so the
+                        // dump shows the grouping.
+                        text.AppendLine((row.IsPanelHeader ? "== " : "   ") + string.Join(" | ", row.Cells));
+                    }
+                    // UTF-8 is written without a byte order mark.
+                    File.WriteAllText(dumpPath, text.ToString(), new UTF8Encoding(false));
+                    Console.WriteLine("dump " + dumpPath);
+                }
+                // PDF, PNG and dump requested together are all written in that order in one run.
+                return 0;
+            }
 
-            Controls.Add(_view);
-            Controls.Add(bar);
+            // A walk through the screens presses buttons with `--click`, and any dialog
+            // that is waiting turns the run into a hang instead of a screenshot.
+            // --quiet answers every dialog and keeps going, and says in the log what it
+            // had decided.
+            if (quiet)
+            {
+                Msg.Quiet = true;
+                // The same log path as the WhatsApp probe, cleared so each quiet run starts empty.
+                Msg.QuietLog = Path.Combine(Path.GetTempPath(), "dorlanor-quiet.log");
+                try { File.Delete(Msg.QuietLog); } catch { }
+            }
 
-            System.EventHandler fit = delegate {
-                bar.SetBounds(0, 0, ClientSize.Width, 84);
-                // Bar and preview are placed by hand rather than docked. Max(40, …) keeps the
-                // preview's height positive in a very short window.
-                _view.SetBounds(0, 84, ClientSize.Width, Math.Max(40, ClientSize.Height - 84));
-            };
-            Resize += fit;
-            fit(null, EventArgs.Empty);
-            // KeyPreview lets the form see these keys even while a child control has focus.
-            KeyDown += delegate(object sender, System.Windows.Forms.KeyEventArgs e) {
-                if (e.KeyCode == System.Windows.Forms.Keys.Escape) Close();
-                if (e.KeyCode == System.Windows.Forms.Keys.Return) Print();
-            };
-            AcceptButton = _print;
+            MainForm form = new MainForm(lab, store);
+            form.PendingPage = page;
+            form.PendingReportNumber = reportNumber;
+            form.PendingShotPath = shot;
+            form.PendingClick = clickName;
+            form.PendingPatientText = patientText;
+            form.PendingPatientAge = patientAge;
+            form.PendingPatientMobile = patientMobile;
+            form.PendingRows = rowsArg;
+            form.PendingClickRow = clickRow;
+            form.PendingKeys = keysArg;
+            // The size is given as width x height, for example 1024x768 or 1024X768. A value that
+            // does not parse is ignored and the form keeps its own size.
+            if (sizeArg.Length > 0)
+            {
+                string[] dims = sizeArg.Split('x', 'X');
+                int w, h;
+                if (dims.Length == 2 && int.TryParse(dims[0], out w) && int.TryParse(dims[1], out h))
+                {
+                    // The minimum is set first, so a requested size smaller than 600 x 480 is
+                    // raised to it.
+                    form.MinimumSize = new Size(600, 480);
+                    form.ClientSize = new Size(w, h);
+                }
+            }
+            Application.Run(form);
+            return 0;
         }
 
-        void Print()
+        /// <summary>
+        /// Column titles joined with " | ", matching the row lines of the dump.
+        /// </summary>
+        static string Joining(ReportContent content)
         {
-            // Close runs only if Print returns without throwing. On an exception the window stays
-            // open so printing can be tried again.
-            try
-            {
-                // Mono's preview leaves its own controller on the document, which would only
-                // draw the pages again, so the printer's is put back first.
-                if (_document.PrintController.IsPreview) _document.PrintController = new System.Drawing.Printing.StandardPrintController();
-                _document.Print();
-                Close();
-            }
-            catch (Exception e)
-            {
-                System.Windows.Forms.MessageBox.Show("The printer answered: " + e.Message, "DorlaNor",
-                    System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
-            }
+            List<string> titles = new List<string>();
+            for (int i = 0; i < content.Columns.Count; i++) titles.Add(content.Columns[i].Title);
+            return string.Join(" | ", titles.ToArray());
+        }
+
+        static string Help()
+        {
+            StringBuilder text = new StringBuilder();
+            text.AppendLine("DorlaNor 1.0.0");
+            text.AppendLine();
+            text.AppendLine("  DorlaNor.exe                      open the program");
+            text.AppendLine("  --data=<folder>                        work on another book (a folder, not a file)");
+            text.AppendLine("  --page=<name> --shot=<file.png>        open a screen and draw it to a file");
+            text.AppendLine("        dashboard | newreport | reports | patients | doctors |");
+            text.AppendLine("        tests | profiles | lab | settings");
+            text.AppendLine("  --report=<LR-...> --pdf=<file.pdf>     write one report as a PDF");
+            text.AppendLine("  --report=<LR-...> --png=<file.png>     draw one report as a picture");
+            text.AppendLine("  --report=<LR-...> --dump=<file.txt>    print the rows of one report as text");
+            text.AppendLine("  --click=\"Save as draft\"                press a button by its caption (with --shot)");
+            text.AppendLine("  --patient=\"Ram\"                        type a name into the New report patient box");
+            text.AppendLine("  --age=41                               age for a walk-in patient typed with --patient");
+            text.AppendLine("  --mobile=9000000001                    mobile for a walk-in patient typed with --patient");
+            text.AppendLine("  --rows=0,1,2                           select grid rows before --click acts");
+            text.AppendLine("  --clickrow=0                           click a grid row as the mouse would");
+            text.AppendLine("  --keys=~~                              press Tab twice at the page's first grid");
+            text.AppendLine("  --quiet                                answer every dialog, log it, and keep going");
+            return text.ToString();
         }
     }
 }
