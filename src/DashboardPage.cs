@@ -9,7 +9,7 @@ namespace DorlaNor
 {
     public class DashboardPage : PageBase
     {
-        const int Top = 18;
+        const int Edge = 18;
         readonly List<Panel> _statCards = new List<Panel>();
 
         public DashboardPage(MainForm shell)
@@ -46,12 +46,12 @@ namespace DorlaNor
             SetStatHeight(sh);
 
             // The next row starts 20 px below the tallest card.
-            int rowY = Top + sh + 20;
+            int rowY = Edge + sh + 20;
             Panel start = Card("Getting started", 26, rowY, width, 150,
                 Color.FromArgb(37, 99, 235), true);
             // The shortcut buttons are 176 px wide and placed 190 px apart, which leaves a 14 px
             // gap.
-            int bx = Top;
+            int bx = Edge;
             string[] labels = { "Add a patient", "Add a doctor", "Test master", "Laboratory profile" };
             string[] pages = { "patients", "doctors", "tests", "lab" };
             Color[] fills = { Theme.Brand, Theme.Royal, Theme.Good, Theme.Cyan };
@@ -68,7 +68,7 @@ namespace DorlaNor
             }
             Label note = Theme.Label("The book is one file on this PC. Settings → Backup keeps a copy of it.",
                 Theme.Small, Theme.Muted);
-            note.Location = new Point(Top, 108);
+            note.Location = new Point(Edge, 108);
             start.Controls.Add(note);
 
             int listTop = rowY + 150 + 16;
@@ -78,26 +78,25 @@ namespace DorlaNor
             int listH = Body.ClientSize.Height - listTop - 26 - 4;
             if (listH < 240) listH = 240;
             Panel listCard = Card("Recent reports", 26, listTop, width, listH);
-            DataGridView grid = Grid(listCard, Top, 44, width - 36, listH - 60);
+            DataGridView grid = Grid(listCard, Edge, 44, width - 36, listH - 60);
             Column(grid, "number", "REPORT NO.", 100, false);
             Column(grid, "date", "DATE", 80, false);
             Column(grid, "patient", "PATIENT", 175, false);
             Column(grid, "doctor", "REFERRED BY", 155, false);
             Column(grid, "tests", "TESTS", 50, true);
             Column(grid, "status", "STATUS", 70, false);
-            List<Report> rows = recent;
-            if (rows.Count == 0)
+            if (recent.Count == 0)
             {
                 // With no reports, the grid is hidden and a hint is shown in its place.
                 grid.Visible = false;
                 Label empty = Theme.Label("No report has been made yet. Press “+ New report” to begin.",
                     Theme.Small, Theme.Muted);
-                empty.Location = new Point(Top, 58);
+                empty.Location = new Point(Edge, 58);
                 listCard.Controls.Add(empty);
             }
-            for (int i = 0; i < rows.Count; i++)
+            for (int i = 0; i < recent.Count; i++)
             {
-                Report r = rows[i];
+                Report r = recent[i];
                 int rix = grid.Rows.Add(r.Number,
                     Fmt.Date(r.ReportDate, Shell.App.Book.Settings.DateFormat),
                     r.PatientName,
@@ -129,12 +128,12 @@ namespace DorlaNor
             // For example, the card at index 2 with cardW 225 sits at x = 26 + 241 × 2 = 508.
             int x = inset + (cardW + 16) * index;
             Panel card = Theme.Card(hue, true);
-            card.Location = new Point(x, Top);
+            card.Location = new Point(x, Edge);
             card.Size = new Size(cardW, 96);
             Body.Controls.Add(card);
             _statCards.Add(card);
             Label cap = Theme.Label(caption, Theme.SmallBold, hue);
-            cap.Location = new Point(Top, 14);
+            cap.Location = new Point(Edge, 14);
             card.Controls.Add(cap);
             Label num = Theme.Label(value, Theme.Huge, Theme.SidebarDeep);
             num.Location = new Point(16, cap.Bottom + 2);
@@ -149,13 +148,13 @@ namespace DorlaNor
                 // used without being measured, and AutoEllipsis trims whatever still overflows.
                 while (size > 6.5f)
                 {
-                    Size size2 = TextRenderer.MeasureText(note, f);
-                    if (size2.Width <= avail) break;
+                    Size measured = TextRenderer.MeasureText(note, f);
+                    if (measured.Width <= avail) break;
                     size -= 0.5f; f = Theme.F(size, FontStyle.Regular);
                 }
                 Label sub = Theme.Label(note, f, Theme.Muted);
                 sub.AutoSize = false; sub.AutoEllipsis = true;
-                sub.Location = new Point(Top, num.Bottom + 3);
+                sub.Location = new Point(Edge, num.Bottom + 3);
                 sub.Size = new Size(avail, TextRenderer.MeasureText(note, f).Height + 3);
                 card.Controls.Add(sub);
                 bottom = sub.Bottom;

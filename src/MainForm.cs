@@ -171,12 +171,12 @@ namespace DorlaNor
         /// each nav pill can fill with the right slice of it.</summary>
         Color RailTint(int y)
         {
-            // The value held here is the rail's height, or 800 before the rail exists. Max(1, …)
-            // keeps the division below from dividing by zero while the rail has no height yet.
-            int width = Math.Max(1, _rail == null ? 800 : _rail.Height);
+            // The rail's height, or 800 before the rail exists. Max(1, …) keeps the division below
+            // from dividing by zero while the rail has no height yet.
+            int height = Math.Max(1, _rail == null ? 800 : _rail.Height);
             // Clamped to 0..1 so that heights outside the rail take the top or bottom colour and
             // never go past it.
-            float v = Math.Max(0, Math.Min(1, (float)y / width));
+            float v = Math.Max(0, Math.Min(1, (float)y / height));
             Color top = Color.FromArgb(14, 28, 54);
             Color bottom = Color.FromArgb(20, 51, 95);
             return Color.FromArgb(

@@ -48,7 +48,7 @@ namespace DorlaNor
             string clickRow = "";
             string keysArg = "";
             string sizeArg = "";
-            string livePath = "";
+            string previewShotPath = "";
             bool importTestLibrary = false;
             bool probeWhatsApp = false;
             bool quiet = false;
@@ -73,12 +73,12 @@ namespace DorlaNor
                 else if (raw.StartsWith("--clickrow=", StringComparison.OrdinalIgnoreCase)) clickRow = raw.Substring(11);
                 else if (raw.StartsWith("--keys=", StringComparison.OrdinalIgnoreCase)) keysArg = raw.Substring(7);
                 else if (raw.StartsWith("--size=", StringComparison.OrdinalIgnoreCase)) sizeArg = raw.Substring(7);
-                else if (raw.StartsWith("--previewshot=", StringComparison.OrdinalIgnoreCase)) livePath = raw.Substring(14);
+                else if (raw.StartsWith("--previewshot=", StringComparison.OrdinalIgnoreCase)) previewShotPath = raw.Substring(14);
                 else if (raw == "--importlibrary") importTestLibrary = true;
                 else if (raw == "--waprobe") probeWhatsApp = true;
                 else if (raw == "--wahave") { Console.WriteLine("whatsapp installed: " + WhatsAppPaste.Installed()); return 0; }
                 else if (raw == "--quiet") quiet = true;
-                else if (raw == "--version") { Console.WriteLine("DorlaNor 1.0.0"); return 0; }
+                else if (raw == "--version") { Console.WriteLine("DorlaNor " + AppInfo.Version); return 0; }
                 else if (raw == "--help" || raw == "/?") { Console.WriteLine(Help()); return 0; }
             }
 
@@ -134,7 +134,7 @@ namespace DorlaNor
 
             // Export mode needs a report number plus at least one output. A bare --report falls
             // through and opens that report in the window.
-            if (reportNumber.Length > 0 && (pdfPath.Length > 0 || pngPath.Length > 0 || dumpPath.Length > 0 || livePath.Length > 0))
+            if (reportNumber.Length > 0 && (pdfPath.Length > 0 || pngPath.Length > 0 || dumpPath.Length > 0 || previewShotPath.Length > 0))
             {
                 Report report = book.ReportByNumber(reportNumber);
                 if (report == null) { Console.WriteLine("No such report: " + reportNumber); return 2; }
@@ -142,29 +142,29 @@ namespace DorlaNor
                 ReportSheet sheet = ReportSheet.Build(content, book.Settings);
                 // The preview capture returns early, so any --pdf, --png or --dump given with it
                 // is not written.
-                if (livePath.Length > 0)
+                if (previewShotPath.Length > 0)
                 {
                     // The print preview is a Form, so it is shown at the top left
                     // and drawn to a picture as it stands on screen.
                     ReportSheet paper = sheet.ForPaper();
-                    using (PrintPreviewWindow live = new PrintPreviewWindow(paper.MakeDocument(null), content.DocumentName))
+                    using (PrintPreviewWindow preview = new PrintPreviewWindow(paper.MakeDocument(null), content.DocumentName))
                     {
-                        live.StartPosition = FormStartPosition.Manual;
-                        live.Location = new System.Drawing.Point(0, 0);
-                        live.Show();
+                        preview.StartPosition = FormStartPosition.Manual;
+                        preview.Location = new System.Drawing.Point(0, 0);
+                        preview.Show();
                         // Pumping messages on both sides of the pause lets the preview lay out and
                         // paint its page before it is copied.
                         Application.DoEvents();
                         Thread.Sleep(400);
                         Application.DoEvents();
-                        using (Bitmap shotBitmap = new Bitmap(live.Width, live.Height))
+                        using (Bitmap shotBitmap = new Bitmap(preview.Width, preview.Height))
                         {
-                            MainForm.DrawWhole(live, shotBitmap);
-                            shotBitmap.Save(livePath, ImageFormat.Png);
+                            MainForm.DrawWhole(preview, shotBitmap);
+                            shotBitmap.Save(previewShotPath, ImageFormat.Png);
                         }
-                        live.Close();
+                        preview.Close();
                     }
-                    Console.WriteLine("preview " + livePath);
+                    Console.WriteLine("preview " + previewShotPath);
                     return 0;
                 }
                 if (pdfPath.Length > 0)
@@ -189,7 +189,7 @@ namespace DorlaNor
                 {
                     StringBuilder text = new StringBuilder();
                     text.AppendLine("report " + report.Number + "  patient " + report.PatientName);
-                    text.AppendLine("columns: " + Joining(content));
+                    text.AppendLine("columns: " + ColumnTitles(content));
                     for (int i = 0; i < content.Rows.Count; i++)
                     {
                         ReportRow row = content.Rows[i];
@@ -249,7 +249,7 @@ namespace DorlaNor
         /// <summary>
         /// Column titles joined with " | ", matching the row lines of the dump.
         /// </summary>
-        static string Joining(ReportContent content)
+        static string ColumnTitles(ReportContent content)
         {
             List<string> titles = new List<string>();
             for (int i = 0; i < content.Columns.Count; i++) titles.Add(content.Columns[i].Title);
@@ -259,7 +259,7 @@ namespace DorlaNor
         static string Help()
         {
             StringBuilder text = new StringBuilder();
-            text.AppendLine("DorlaNor 1.0.0");
+            text.AppendLine("DorlaNor " + AppInfo.Version);
             text.AppendLine();
             text.AppendLine("  DorlaNor.exe                      open the program");
             text.AppendLine("  --data=<folder>                        work on another book (a folder, not a file)");

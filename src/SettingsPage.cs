@@ -3,26 +3,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
-using TextBox = System.Windows.Forms.TextBox;
-using Label = System.Windows.Forms.Label;
-using Button = System.Windows.Forms.Button;
-using ComboBox = System.Windows.Forms.ComboBox;
-using CheckBox = System.Windows.Forms.CheckBox;
-using GroupBox = System.Windows.Forms.GroupBox;
-using Panel = System.Windows.Forms.Panel;
-using ContentAlignment = System.Drawing.ContentAlignment;
-using Image = System.Drawing.Image;
-using Font = System.Drawing.Font;
-using FontStyle = System.Drawing.FontStyle;
-using SizeF = System.Drawing.SizeF;
-using Rectangle = System.Drawing.Rectangle;
-using RectangleF = System.Drawing.RectangleF;
-using StringFormat = System.Drawing.StringFormat;
-using Pen = System.Drawing.Pen;
-using SolidBrush = System.Drawing.SolidBrush;
-using Brush = System.Drawing.Brush;
-using Graphics = System.Drawing.Graphics;
-using Bitmap = System.Drawing.Bitmap;
 
 namespace DorlaNor
 {
@@ -34,14 +14,14 @@ namespace DorlaNor
         private CheckBox _range;
         private CheckBox _method;
         private CheckBox _remarks;
-        private System.Windows.Forms.ComboBox _dateFormat;
-        private System.Windows.Forms.ComboBox _printer;
-        private System.Windows.Forms.NumericUpDown _topSpace;
-        private System.Windows.Forms.Label _printerDetail;
-        private System.Windows.Forms.Label _backupFolder;
-        private System.Windows.Forms.Label _backupHint;
-        private System.Windows.Forms.Label _lastBackup;
-        private System.Windows.Forms.Label _counts;
+        private ComboBox _dateFormat;
+        private ComboBox _printer;
+        private NumericUpDown _topSpace;
+        private Label _printerDetail;
+        private Label _backupFolder;
+        private Label _backupHint;
+        private Label _lastBackup;
+        private Label _counts;
 
         public SettingsPage(MainForm shell) : base(shell, "Settings", "Report options, backups and the data file") { }
 
@@ -68,7 +48,7 @@ namespace DorlaNor
             dl.Location = new Point(right, 48);
             printing.Controls.Add(dl);
             _dateFormat = new PaddedCombo(); _dateFormat.Location = new Point(right, 70); _dateFormat.Width = 220;
-            _dateFormat.Items.AddRange((object[])Settings.DateFormats);
+            _dateFormat.Items.AddRange(Settings.DateFormats);
             // A stored format that is not in the list selects the first entry, and pressing Save
             // options then overwrites the stored format with that entry.
             int di = _dateFormat.Items.IndexOf(Shell.App.Book.Settings.DateFormat);
@@ -90,7 +70,7 @@ namespace DorlaNor
             printer.Controls.Add(Field("Reports are sent to", printer, left, 44, 380));
             // A drop-down list allows no typed text, so only a listed printer name can ever be
             // saved.
-            _printer = new PaddedCombo(); _printer.Location = new Point(left, 66); _printer.Width = 380; _printer.Height = 30; _printer.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            _printer = new PaddedCombo(); _printer.Location = new Point(left, 66); _printer.Width = 380; _printer.Height = 30; _printer.DropDownStyle = ComboBoxStyle.DropDownList;
             FillPrinters();
             // The handler is attached only after the first fill, so building the page neither
             // saves nor toasts. Later fills from Refresh list do fire it and save again.
@@ -177,8 +157,8 @@ namespace DorlaNor
             choose.Click += delegate { ChooseFolder(); };
             data.Controls.Add(choose);
             Button defFolder = Theme.GhostButton("Use default"); defFolder.Location = new Point(left + 162, 222); defFolder.Width = 130; defFolder.Height = 34;
-            // An empty BackupFolder is the default marker that Refresh tests for.
-            defFolder.Click += delegate { Shell.App.Book.Settings.BackupFolder = ""; Shell.App.Save(); Refresh(); };
+            // An empty BackupFolder is the default marker that RefreshBackups tests for.
+            defFolder.Click += delegate { Shell.App.Book.Settings.BackupFolder = ""; Shell.App.Save(); RefreshBackups(); };
             data.Controls.Add(defFolder);
 
             Button now = Theme.PrimaryButton("Back up now"); now.Location = new Point(left + 304, 222); now.Width = 140; now.Height = 34;
@@ -216,17 +196,17 @@ namespace DorlaNor
             // The last card ends at 954 + 200 = 1154, and 26 more gives a bottom margin.
             Body.AutoScrollMinSize = new Size(width, 1180);
             // Fills the backup labels, which were created empty.
-            Refresh();
+            RefreshBackups();
         }
 
         /// <summary>Opens the plain-text guide that sits beside the program.</summary>
         private void OpenHowTo()
         {
             // Used when no guide file matches, or when the folder lookup fails.
-            string path = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, "How to use - DorlaNor.txt");
+            string path = Path.Combine(Application.StartupPath, "How to use - DorlaNor.txt");
             try
             {
-                string[] found = System.IO.Directory.GetFiles(System.Windows.Forms.Application.StartupPath, "How to use*.txt");
+                string[] found = Directory.GetFiles(Application.StartupPath, "How to use*.txt");
                 // GetFiles returns files in no guaranteed order, so with several guides any one of
                 // them may open.
                 if (found.Length > 0) path = found[0];
@@ -234,9 +214,9 @@ namespace DorlaNor
             catch (Exception) { }
             // Falls back to a guide of the same name in the temp folder. The warning below still
             // names the path beside the program.
-            string open = System.IO.File.Exists(path) ? path
-                : System.IO.Path.Combine(System.IO.Path.GetTempPath(), "How to use - DorlaNor.txt");
-            if (!System.IO.File.Exists(open))
+            string open = File.Exists(path) ? path
+                : Path.Combine(Path.GetTempPath(), "How to use - DorlaNor.txt");
+            if (!File.Exists(open))
             {
                 Msg.Warn("The guide was not found beside the program.\n\nExpected:\n" + path);
                 return;
@@ -247,7 +227,7 @@ namespace DorlaNor
             catch (Exception) { try { MainForm.Launch(open); } catch (Exception x) { Msg.Warn("The guide could not be opened: " + x.Message); } }
         }
 
-        private void Refresh()
+        private void RefreshBackups()
         {
             _backupFolder.Text = Shell.Store.BackupRoot(Shell.App.Book);
             // A folder made only of spaces counts as the default here.
@@ -413,7 +393,7 @@ namespace DorlaNor
                 if (dialog.ShowDialog(this) != DialogResult.OK) return;
                 Shell.App.Book.Settings.BackupFolder = dialog.SelectedPath;
                 Shell.App.Save();
-                Refresh();
+                RefreshBackups();
             }
         }
 
@@ -422,7 +402,7 @@ namespace DorlaNor
             try
             {
                 string file = Shell.Store.BackupNow(Shell.App.Book);
-                Refresh();
+                RefreshBackups();
                 Msg.Info("A copy is now at:\n" + file);
             }
             catch (Exception e) { Msg.Warn("The copy could not be written: " + e.Message); }
