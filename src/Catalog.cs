@@ -8,9 +8,8 @@ namespace DorlaNor
         /// <summary>
         /// The eight test categories, in the same order as the category blocks in Tests. Every
         /// test's Category is one of these strings, spelt exactly, including "Serology &amp;
-        /// Immunology" with its ampersand. Profiles use seven of them as well: no profile has the
-        /// category "Serology &amp; Immunology"... is used too; only the health packages add an
-        /// eighth value, "Health Packages", which is not in this array. So anything that lists
+        /// Immunology" with its ampersand. Profiles use all eight as well; only the health packages
+        /// add a ninth value, "Health Packages", which is not in this array. So anything that lists
         /// profiles only under these names will not show the packages. readonly fixes the array
         /// reference only; its slots can still be overwritten, and every reader of Catalog would
         /// see the change.

@@ -185,9 +185,9 @@ namespace DorlaNor
             _clinic = Box("Clinic", 24, 192, 300, doctor.Clinic);
             _mobile = Box("Mobile", 344, 192, 290, doctor.Mobile);
             _address = Box("Address", 24, 258, 300, doctor.Address);
-            Label noise = Theme.Label("Notes", Theme.Small, Theme.Muted);
-            noise.Location = new Point(344, 258);
-            Controls.Add(noise);
+            Label notesCaption = Theme.Label("Notes", Theme.Small, Theme.Muted);
+            notesCaption.Location = new Point(344, 258);
+            Controls.Add(notesCaption);
             _notes = new PaddedBox();
             _notes.Location = new Point(344, 278);
             _notes.Size = new Size(290, 26);

@@ -14,7 +14,7 @@ namespace DorlaNor
         private PaddedBox _mobile, _telephone, _email, _website;
         private PaddedBox _tax, _reg, _licence, _nabl;
         private PaddedBox _ownerName, _ownerDegree;
-        private PaddedBox _pathName, _pathQual, _pathReg;
+        private PaddedBox _pathologistName, _pathologistQual, _pathologistReg;
         private PaddedBox _slogan, _footer, _disclaimer;
         private Label _logoName, _signName;
         private PictureBox _logoPreview, _signPreview;
@@ -70,9 +70,9 @@ namespace DorlaNor
             Panel b = Card("THE PEOPLE SIGNING IT", 0, 316, cardW, 250);
             _ownerName = Field(b, "Owner / proprietor", 18, 44, wide);
             _ownerDegree = Field(b, "Owner's qualification", 18 + wide + gap, 44, wide);
-            _pathName = Field(b, "Pathologist", 18, 104, wide);
-            _pathQual = Field(b, "Pathologist's qualification", 18 + wide + gap, 104, wide);
-            _pathReg = Field(b, "Pathologist's registration", 18, 164, wide);
+            _pathologistName = Field(b, "Pathologist", 18, 104, wide);
+            _pathologistQual = Field(b, "Pathologist's qualification", 18 + wide + gap, 104, wide);
+            _pathologistReg = Field(b, "Pathologist's registration", 18, 164, wide);
             _slogan = Field(b, "Tagline printed under the name", 18 + wide + gap, 164, wide);
 
             // The logo and the signature.
@@ -209,9 +209,9 @@ namespace DorlaNor
             _slogan.Text = p.Slogan;
             _ownerName.Text = p.OwnerName;
             _ownerDegree.Text = p.OwnerDegree;
-            _pathName.Text = p.PathologistName;
-            _pathQual.Text = p.PathologistQualification;
-            _pathReg.Text = p.PathologistRegNo;
+            _pathologistName.Text = p.PathologistName;
+            _pathologistQual.Text = p.PathologistQualification;
+            _pathologistReg.Text = p.PathologistRegNo;
             _footer.Text = p.Footer;
             _disclaimer.Text = p.Disclaimer;
 
@@ -290,9 +290,9 @@ namespace DorlaNor
             p.Slogan = _slogan.Text.Trim();
             p.OwnerName = _ownerName.Text.Trim();
             p.OwnerDegree = _ownerDegree.Text.Trim();
-            p.PathologistName = _pathName.Text.Trim();
-            p.PathologistQualification = _pathQual.Text.Trim();
-            p.PathologistRegNo = _pathReg.Text.Trim();
+            p.PathologistName = _pathologistName.Text.Trim();
+            p.PathologistQualification = _pathologistQual.Text.Trim();
+            p.PathologistRegNo = _pathologistReg.Text.Trim();
             p.Footer = _footer.Text.Trim();
             p.Disclaimer = _disclaimer.Text.Trim();
 

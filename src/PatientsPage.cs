@@ -144,7 +144,6 @@ namespace DorlaNor
                 Patient patient = Shell.App.Book.Patients[i];
                 // An empty term lists every patient.
                 if (term.Length > 0 && !Matches(patient, term)) continue;
-                Shell.App.Book.DoctorOf(patient.DoctorId);
                 int row = _grid.Rows.Add(
                     patient.Code,
                     patient.Name,
@@ -336,9 +335,9 @@ namespace DorlaNor
             // DoctorNames puts "None" at index 0, so doctor entries are offset by one from
             // Book.Doctors.
             _doctor = Combo("Referring doctor", 24, 204, 300, DoctorNames(), DoctorNameOf(patient.DoctorId));
-            Label noise = Theme.Label("Notes", Theme.Small, Theme.Muted);
-            noise.Location = new Point(344, 204);
-            Controls.Add(noise);
+            Label notesCaption = Theme.Label("Notes", Theme.Small, Theme.Muted);
+            notesCaption.Location = new Point(344, 204);
+            Controls.Add(notesCaption);
             _notes = new PaddedBox();
             _notes.Location = new Point(344, 224);
             _notes.Size = new Size(330, 60);

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using WinDrawing = System.Drawing;
 
 namespace DorlaNor
 {
@@ -133,7 +134,7 @@ namespace DorlaNor
         /// takes three objects: page, image and content. Three pages give last = 11, and the second
         /// page uses objects 6, 7 and 8.
         /// </summary>
-        public static void Write(List<WinDrawing.Bitmap> pages, string path)
+        public static void Write(List<Bitmap> pages, string path)
         {
             if (pages == null || pages.Count == 0) throw new InvalidOperationException("There is nothing to put in the file.");
             int last = 2 + pages.Count * 3;
@@ -202,13 +203,13 @@ namespace DorlaNor
             target.Write(bytes, 0, bytes.Length);
         }
 
-        private static byte[] Lossless(WinDrawing.Bitmap page)
+        private static byte[] Lossless(Bitmap page)
         {
             int width = page.Width, height = page.Height, stride = width * 3 + 1;
             var raw = new byte[stride * height];
             // Locking as 24bppRgb makes GDI+ convert any source format. Rows are padded to four
             // bytes, so only the first width*3 bytes of each row are used.
-            var data = page.LockBits(new WinDrawing.Rectangle(0, 0, width, height), WinDrawing.Imaging.ImageLockMode.ReadOnly, WinDrawing.Imaging.PixelFormat.Format24bppRgb);
+            var data = page.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
             try
             {
                 int sourceStride = Math.Abs(data.Stride); bool bottomUp = data.Stride < 0;
@@ -228,7 +229,7 @@ namespace DorlaNor
         }
 
         // Every pixel, in the flate-compressed RGB a PDF image stream carries.
-        public static byte[] RgbZlib(WinDrawing.Bitmap picture)
+        public static byte[] RgbZlib(Bitmap picture)
         {
             int width = picture.Width, height = picture.Height;
             // Three bytes per pixel, row by row from the top, in the order a PDF image stream
@@ -238,7 +239,7 @@ namespace DorlaNor
             for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
                 {
-                    WinDrawing.Color px = picture.GetPixel(x, y);
+                    Color px = picture.GetPixel(x, y);
                     raw[offset++] = px.R;
                     raw[offset++] = px.G;
                     raw[offset++] = px.B;

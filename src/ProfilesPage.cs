@@ -355,7 +355,7 @@ namespace DorlaNor
             Button ok = Theme.PrimaryButton("Save profile");
             ok.Location = new Point(730, 526);
             ok.Width = 126;
-            ok.Click += delegate { Save(delegate { }); };
+            ok.Click += delegate { Save(); };
             Controls.Add(ok);
             AcceptButton = ok;
 
@@ -441,7 +441,7 @@ namespace DorlaNor
             _members.SelectedIndex = other;
         }
 
-        private void Save(Action<ProfileDialog> ignored)
+        private void Save()
         {
             // The name is checked before the members, and both before anything is written to the
             // profile. A rejected save leaves the profile unchanged.

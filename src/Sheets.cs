@@ -47,9 +47,9 @@ namespace DorlaNor
         private static readonly Bitmap Ruler = RulerSurface();
         /// <summary>
         /// Static initialisers run in textual order, so Ruler must be declared above RulerGraphics.
-        /// Otherwise RulerPen would read a null bitmap.
+        /// Otherwise RulerGraphicsOf would read a null bitmap.
         /// </summary>
-        private static readonly Graphics RulerGraphics = RulerPen();
+        private static readonly Graphics RulerGraphics = RulerGraphicsOf();
 
         private static Bitmap RulerSurface()
         {
@@ -60,7 +60,7 @@ namespace DorlaNor
             return bitmap;
         }
 
-        private static Graphics RulerPen()
+        private static Graphics RulerGraphicsOf()
         {
             Graphics g = Graphics.FromImage(Ruler);
             g.PageUnit = GraphicsUnit.Pixel;
