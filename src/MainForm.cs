@@ -50,7 +50,7 @@ namespace DorlaNor
             {
                 // If the icon resource is missing or cannot be read, the window keeps the default
                 // icon.
-                using (System.IO.Stream ico = typeof(MainForm).Assembly.GetManifestResourceStream("DorlaNor.icon.ico"))
+                using (Stream ico = typeof(MainForm).Assembly.GetManifestResourceStream("DorlaNor.icon.ico"))
                     if (ico != null) Icon = new Icon(ico);
             }
             catch (Exception) { }
@@ -152,7 +152,7 @@ namespace DorlaNor
             try
             {
                 // The stream stays open for as long as the picture, which reads from it when painted.
-                System.IO.Stream s = System.Reflection.Assembly.GetExecutingAssembly()
+                Stream s = System.Reflection.Assembly.GetExecutingAssembly()
                     .GetManifestResourceStream("DorlaNor.logo.png");
                 return s == null ? null : Image.FromStream(s);
             }
@@ -363,11 +363,11 @@ namespace DorlaNor
                     PickListItem(which, index);
                     // DoEvents lets the selection handlers and repaint finish before the next step
                     // runs.
-                    System.Windows.Forms.Application.DoEvents();
+                    Application.DoEvents();
                     continue;
                 }
                 ClickByText(step);
-                System.Windows.Forms.Application.DoEvents();
+                Application.DoEvents();
             }
         }
 
@@ -422,7 +422,7 @@ namespace DorlaNor
             System.Reflection.MethodInfo onClick = typeof(DataGridView).GetMethod("OnCellClick",
                 System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
             if (onClick != null) onClick.Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, rowIx) });
-            System.Windows.Forms.Application.DoEvents();
+            Application.DoEvents();
         }
 
         static DataGridView FindGrid(Control parent)
@@ -452,7 +452,7 @@ namespace DorlaNor
             // value instead of being added to it. DoEvents lets the edit box be created before its
             // handle is read.
             dg.BeginEdit(true);
-            System.Windows.Forms.Application.DoEvents();
+            Application.DoEvents();
             // When no edit box exists, the keys go to the grid itself.
             IntPtr target = dg.EditingControl != null ? dg.EditingControl.Handle : dg.Handle;
             // Only the digits 0-9 and '~' are sent. Any other character in the script is skipped.
@@ -462,7 +462,7 @@ namespace DorlaNor
                 {
                     SendMessage(target, WmKeyDown, tabKey, IntPtr.Zero);
                     SendMessage(target, WmKeyUp, tabKey, IntPtr.Zero);
-                    System.Windows.Forms.Application.DoEvents();
+                    Application.DoEvents();
                     // Tab moves the grid to another cell, and the edit box there may be a
                     // different window. The handle is therefore read again before the next key is
                     // sent.
@@ -472,7 +472,7 @@ namespace DorlaNor
                 {
                     // For WM_CHAR, wParam carries the character code of the digit.
                     SendMessage(target, WmChar, new IntPtr((int)keys[i]), IntPtr.Zero);
-                    System.Windows.Forms.Application.DoEvents();
+                    Application.DoEvents();
                 }
             }
         }
@@ -482,7 +482,7 @@ namespace DorlaNor
             Button b = FindButton(this, caption);
             if (b == null) return false;
             b.PerformClick();
-            System.Windows.Forms.Application.DoEvents();
+            Application.DoEvents();
             return true;
         }
 
@@ -505,7 +505,7 @@ namespace DorlaNor
         public void Shoot(string path)
         {
             // DoEvents lets pending paints finish before the capture.
-            System.Windows.Forms.Application.DoEvents();
+            Application.DoEvents();
             // The bitmap is the full window size including the frame, not just the client area.
             using (Bitmap bmp = new Bitmap(Width, Height))
             {
@@ -535,7 +535,7 @@ namespace DorlaNor
         public void ShootControl(Control control, string path)
         {
             control.Refresh();
-            System.Windows.Forms.Application.DoEvents();
+            Application.DoEvents();
             using (Bitmap bmp = new Bitmap(control.Width, control.Height))
             {
                 control.DrawToBitmap(bmp, new Rectangle(0, 0, control.Width, control.Height));

@@ -150,7 +150,7 @@ namespace DorlaNor
                     using (PrintPreviewWindow preview = new PrintPreviewWindow(paper.MakeDocument(null), content.DocumentName))
                     {
                         preview.StartPosition = FormStartPosition.Manual;
-                        preview.Location = new System.Drawing.Point(0, 0);
+                        preview.Location = new Point(0, 0);
                         preview.Show();
                         // Pumping messages on both sides of the pause lets the preview lay out and
                         // paint its page before it is copied.
