@@ -34,7 +34,7 @@ namespace DorlaNor
         /// These are Win32 keyboard message ids, and 0x09 is the virtual-key code for Tab.
         /// </summary>
         const int WmKeyDown = 0x0100, WmKeyUp = 0x0101, WmChar = 0x0102;
-        static readonly IntPtr tabKey = new IntPtr(0x09);
+        static readonly IntPtr TabKey = new IntPtr(0x09);
 
         public MainForm(Lab app, Store store)
         {
@@ -460,8 +460,8 @@ namespace DorlaNor
             {
                 if (keys[i] == '~')
                 {
-                    SendMessage(target, WmKeyDown, tabKey, IntPtr.Zero);
-                    SendMessage(target, WmKeyUp, tabKey, IntPtr.Zero);
+                    SendMessage(target, WmKeyDown, TabKey, IntPtr.Zero);
+                    SendMessage(target, WmKeyUp, TabKey, IntPtr.Zero);
                     Application.DoEvents();
                     // Tab moves the grid to another cell, and the edit box there may be a
                     // different window. The handle is therefore read again before the next key is
