@@ -1054,9 +1054,9 @@ namespace DorlaNor
 
             string gradeError = Shell.App.SaveResults(report, results, remarks, preview);
             // For a new report, an error from SaveResults stops the flow only when previewing; the
-            // created report is then edited by the next save, not made again. As a draft, the
-            // created report stays and the flow goes on.
-            if (gradeError.Length > 0 && preview) { _editing = report; Msg.Warn(gradeError); return; }
+            // created report is then taken out again, so the next save makes it once from the steps
+            // as they then stand. As a draft, the created report stays and the flow goes on.
+            if (gradeError.Length > 0 && preview) { Shell.App.DeleteReport(report.Id); Msg.Warn(gradeError); return; }
             Shell.Toast("Report " + report.Number + " saved as " + (preview ? "issued" : "draft") + "." + (_transientPatient != null ? " Patient kept on the report only." : ""));
             // The fields carried between steps are reset, so the next report does not take this
             // one's patient, doctor, remarks, lines or edit target.

@@ -113,9 +113,16 @@ namespace DorlaNor.Tests
             Given.Click(page, "Enter results");
             DataGridView results = Given.All<DataGridView>(page).Find(g => g.Visible);
             Assert.Equal("Fasting sample preferred", results.Rows[0].Cells["remarks"].Value);
-            // Issuing with nothing filled in is refused; pressing it again later makes no second report.
+            // Issuing with nothing filled in is refused; the report issued later is made once, for
+            // the patient then on step 1.
             Given.Click(page, "Save and preview");
             Assert.Contains("Nothing has been filled in yet", File.ReadAllText(Msg.QuietLog));
+            Given.Click(page, "Back");
+            Given.Click(page, "Back");
+            page.TypePatient("Ravi Kumar", "40", "9000000003");
+            Given.Click(page, "Choose tests");
+            Given.Click(page, "Enter results");
+            results = Given.All<DataGridView>(page).Find(g => g.Visible);
 
             // Limits 60 - 170: the flag changes as soon as the cell is left.
             foreach (string[] typed in new[] { new[] { "200", "H" }, new[] { "40", "L" }, new[] { "100", "" } })
@@ -125,7 +132,9 @@ namespace DorlaNor.Tests
                 Assert.Equal(typed[1], results.Rows[0].Cells["flag"].Value);
             }
             Given.Click(page, "Save and preview");
-            Assert.Equal("Fasting sample preferred", Assert.Single(_lab.Book.Reports).Results[0].Remarks);
+            Report report = Assert.Single(_lab.Book.Reports);
+            Assert.Equal("Ravi Kumar", report.PatientName);
+            Assert.Equal("Fasting sample preferred", report.Results[0].Remarks);
         }
 
         [Fact]
